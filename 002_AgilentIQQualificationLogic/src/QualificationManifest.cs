@@ -4,9 +4,7 @@ using System.Linq;
 using Agilent.IQ.Common;
 using Agilent.IQ.Common.Lookups;
 using Microsoft.Win32;
-using Agilent.IQ.QualificationLogic.Configuration;
 using System.ComponentModel;
-using Agilent.IQ.Common.Actions;
 using Agilent.IQ.QualificationLogic.Results;
 using Agilent.IQ.QualificationLogic.Checks;
 

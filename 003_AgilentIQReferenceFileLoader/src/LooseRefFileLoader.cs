@@ -133,7 +133,7 @@ namespace Agilent.IQ.ReferenceFileLoader
                     
                     switch (item.Type)
                     {
-                        case PatchReferenceFile.PatchType.Patch:
+                        case PatchReferenceFile.PatchType.mandatorypatch:
                             if (!additionalRefFiles.ContainsKey(itemId))
                             {
                                 additionalRefFiles.Add(itemId, refFileContents);
@@ -150,7 +150,7 @@ namespace Agilent.IQ.ReferenceFileLoader
                                 TraceError("Duplicate pacth id in patch reference file {0}, incremented  reference file Id, old id {1} with new id {2}", path, itemId.ToString(), (itemId + 1).ToString());
                             }
                             break;
-                        case PatchReferenceFile.PatchType.AddOn:
+                        case PatchReferenceFile.PatchType.addon:
                             if (!addOnReferenceFiles.ContainsKey(itemId))
                             {
                                 addOnReferenceFiles.Add(itemId, refFileContents);

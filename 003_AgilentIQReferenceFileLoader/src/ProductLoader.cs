@@ -105,7 +105,7 @@ namespace Agilent.IQ.ReferenceFileLoader
 						{
 							foreach (QualifiedDestination qualifiedDest in manifest.FileDestinations)
 							{
-								if (qualifiedDest.DestinationType == QualifiedDestinationType.File)
+								if (qualifiedDest.DestinationType == QualifiedDestinationType.PRODUCT)
 								{
 									if (string.IsNullOrEmpty(qualifiedDest.Lookup.GetValue()))
 									{
@@ -164,7 +164,7 @@ namespace Agilent.IQ.ReferenceFileLoader
 							{
 								 foreach (QualifiedDestination qualifiedDest in manifest.FileDestinations)
 									{
-										if (qualifiedDest.DestinationType == QualifiedDestinationType.File)
+										if (qualifiedDest.DestinationType == QualifiedDestinationType.PRODUCT)
 										{
 											if (string.IsNullOrEmpty(qualifiedDest.Lookup.GetValue()))
 											{

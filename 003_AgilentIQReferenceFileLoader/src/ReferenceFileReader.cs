@@ -92,7 +92,7 @@ namespace Agilent.IQ.ReferenceFileLoader {
                 // discarded and null is returned. Destinations already added to the shared
                 // dictionary stay there.
                 if (string.IsNullOrEmpty(destination.Lookup.GetValue())) return null;
-                if (destination.DestinationType == QualifiedDestinationType.ApplicationFolder) {
+                if (destination.DestinationType == QualifiedDestinationType.PRODUCT) {
                     foreach (QualifiedFile file in destination.Files) {
                         // Keys are upper-cased with the invariant culture so that paths differing
                         // only in case collide. For example, C:\App with bin\a.dll gives
@@ -142,10 +142,10 @@ namespace Agilent.IQ.ReferenceFileLoader {
         private static void ExtractProductInfo(ProductInfo productInfo, out IValueLookup<string> productNameLookup, out IValueLookup<string> versionLookup,
                                                out IValueLookup<string> installDirLookup, out IValueLookup<string> installTypeLookup, out string productGuid) {
             switch (productInfo.Source) {                
-                case ProductInfo.ProductInfoSource.ininame:
+                case ProductInfo.ProductInfoSource.ini:
                     ExtractIniProductInfo(productInfo, out productNameLookup, out versionLookup, out installDirLookup, out installTypeLookup, out productGuid);
                     break;
-                case ProductInfo.ProductInfoSource.list:
+                case ProductInfo.ProductInfoSource.reg:
                     ExtractRegistryProductInfo(productInfo, out productNameLookup, out versionLookup, out installDirLookup, out installTypeLookup, out productGuid);
                     break;
                 case ProductInfo.ProductInfoSource.installer:
@@ -314,7 +314,7 @@ namespace Agilent.IQ.ReferenceFileLoader {
         /// <returns>A complete list of qualified destinations</returns>
         private static List<QualifiedDestination> ExtractQualifiedDestinations(string featureId, ReferenceFileContents contents) {
             var destinations = new List<QualifiedDestination>();
-            QualifiedDestinationType fileType = QualifiedDestinationType.ApplicationFolder;
+            QualifiedDestinationType fileType = QualifiedDestinationType.PRODUCT;
             // fileType carries over between iterations and is set again on every path before it is
             // used.
             foreach (VerifyInfo verifyInfo in contents.VerifyInfos ?? new VerifyInfo[0]) {
@@ -325,14 +325,14 @@ namespace Agilent.IQ.ReferenceFileLoader {
                 // Create the lookup used for finding the installation directory for these files                
                 IValueLookup<string> installDirLookup = null;
                 if (!verifyInfo.FixedInstallFolder) {
-                    fileType = QualifiedDestinationType.ApplicationFolder;
+                    fileType = QualifiedDestinationType.PRODUCT;
                     switch (verifyInfo.ConfigSourceType) {
                         case VerifyInfo.ConfigSource.ini:
                             // DeleteEndCharLength is passed through so the lookup trims that many
                             // trailing characters from the stored path.
                             installDirLookup = new IniLookup(Utility.ExpandPath(verifyInfo.ConfigSourcePath), verifyInfo.InstallDirSectionName, verifyInfo.InstallDirValueName.Value, verifyInfo.InstallDirValueName.DeleteEndCharLength);
                             break;
-                        case VerifyInfo.ConfigSource.registry:
+                        case VerifyInfo.ConfigSource.reg:
                             installDirLookup = new RegistryLookup(verifyInfo.InstallDirSectionName, verifyInfo.InstallDirValueName.Value, verifyInfo.InstallDirValueName.DeleteEndCharLength);
                             break;
                         default:
@@ -342,11 +342,11 @@ namespace Agilent.IQ.ReferenceFileLoader {
                     // The <GAC> marker is matched exactly, ignoring case, and resolves to the GAC
                     // under the Windows directory.
                     if (string.Equals(verifyInfo.InstallDirName, "<GAC>", StringComparison.OrdinalIgnoreCase)) {
-                        fileType = QualifiedDestinationType.GlobalAssemblyCache;
+                        fileType = QualifiedDestinationType.GAC;
                         var windir = Environment.GetEnvironmentVariable("windir");
                         installDirLookup = Utility.GetGACPathAsLookup(windir);
                     } else if (verifyInfo.InstallDirName.Contains("<TARGETDIR>")) {
-                        fileType = QualifiedDestinationType.ApplicationFolder;
+                        fileType = QualifiedDestinationType.PRODUCT;
                         // "installer" in the section name means the target directory comes from
                         // installer data for the product GUID. A null section name throws here.
                         if (contents.ProductInfo.TargetDirSectionName.ToLower().Equals("installer")) {
@@ -375,9 +375,9 @@ namespace Agilent.IQ.ReferenceFileLoader {
                         // <SYS> and <WINDIR> destinations count as Windows folders, which skip the
                         // version and checksum checks below.
                         if (verifyInfo.InstallDirName.StartsWith("<SYS>", StringComparison.OrdinalIgnoreCase) || verifyInfo.InstallDirName.StartsWith("<WINDIR>", StringComparison.OrdinalIgnoreCase)) {
-                            fileType = QualifiedDestinationType.Windows;
+                            fileType = QualifiedDestinationType.SYS;
                         } else {
-                            fileType = QualifiedDestinationType.ApplicationFolder;
+                            fileType = QualifiedDestinationType.PRODUCT;
                         }
                         installDirLookup = Utility.GetPathAsLookup(verifyInfo.InstallDirName);
                         
@@ -389,7 +389,7 @@ namespace Agilent.IQ.ReferenceFileLoader {
                 foreach (FileDetails fileDetail in verifyInfo.Files ?? new FileDetails[0]) {
                     // Create the qualified file object associated with this entry in the reference file
                     QualifiedFile qFile = new QualifiedFile(fileDetail.FilePath);
-                    if (fileType != QualifiedDestinationType.Windows) {
+                    if (fileType != QualifiedDestinationType.SYS) {
                         if (!string.IsNullOrEmpty(fileDetail.Version)) {
                             FileVersionCheck versionCheck = new FileVersionCheck(fileDetail.Version);
                             qFile.AddFileCheck(versionCheck);
@@ -529,7 +529,7 @@ namespace Agilent.IQ.ReferenceFileLoader {
                     return @"HKEY_CLASSES_ROOT\";
                 case RegistryChecks.RegistryCheckHive.HKCU:
                     return @"HKEY_CURRENT_USER\";
-                case RegistryChecks.RegistryCheckHive.HKU:
+                case RegistryChecks.RegistryCheckHive.HKUSRS:
                     return @"HKEY_USERS\";
                 default:
                     throw new ArgumentException("unknown registry hive", "hive");

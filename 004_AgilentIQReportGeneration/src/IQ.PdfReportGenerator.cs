@@ -327,7 +327,7 @@ namespace Agilent.IQ.ReportGeneration
         {
             foreach (QualifiedDestinationResult destination in qualResult.Destinations)
             {
-                if (destination.DestinationType.Equals(QualifiedDestinationType.System32))
+                if (destination.DestinationType.Equals(QualifiedDestinationType.SYS))
                 {
                     foreach (QualifiedFileResults result in destination.FileResults)
                     {
@@ -353,7 +353,7 @@ namespace Agilent.IQ.ReportGeneration
                             }
                             else if (_showOkFiles)
                             {
-                                if (result.Status.Equals(QualificationStatus.Ok))
+                                if (result.Status.Equals(QualificationStatus.Pass))
                                 {
                                     OkFileSummary obj = new OkFileSummary();
                                     obj.FullPath = result.FullPath;
@@ -373,7 +373,7 @@ namespace Agilent.IQ.ReportGeneration
                                 obj.FullPath = result.FullPath;
                                 _systemMissingFiles.Add(obj);
                             }
-                            else if (result.Status.Equals(QualificationStatus.Ok) && _showOkFiles)
+                            else if (result.Status.Equals(QualificationStatus.Pass) && _showOkFiles)
                             {
                                 OkFileSummary obj = new OkFileSummary();
                                 obj.FullPath = result.FullPath;
@@ -401,7 +401,7 @@ namespace Agilent.IQ.ReportGeneration
             string fileReportStr = string.Empty;
             foreach (QualifiedDestinationResult destination in qualResult.Destinations)
             {
-                if (destination.DestinationType.Equals(QualifiedDestinationType.Install))
+                if (destination.DestinationType.Equals(QualifiedDestinationType.PRODUCT))
                 {
                     foreach (QualifiedFileResults result in destination.FileResults)
                     {
@@ -424,7 +424,7 @@ namespace Agilent.IQ.ReportGeneration
                             }
                             else if (_showOkFiles)
                             {
-                                if (result.Status.Equals(QualificationStatus.Ok))
+                                if (result.Status.Equals(QualificationStatus.Pass))
                                 {
                                     OkFileSummary obj = new OkFileSummary();
                                     obj.FullPath = result.FullPath;
@@ -453,7 +453,7 @@ namespace Agilent.IQ.ReportGeneration
                                 obj.ExpectedVersion = result.ExpectedVersion;
                                 _notOkFiles.Add(obj);
                             }
-                            else if (result.Status.Equals(QualificationStatus.Ok) && _showOkFiles)
+                            else if (result.Status.Equals(QualificationStatus.Pass) && _showOkFiles)
                             {
                                 OkFileSummary obj = new OkFileSummary();
                                 obj.FullPath = result.FullPath;
@@ -532,7 +532,7 @@ namespace Agilent.IQ.ReportGeneration
                 if (checkResult != null)
                 {
                     //For registry
-                    if (checkResult.Status.Equals(QualificationStatus.Ok) && _showOkFiles)
+                    if (checkResult.Status.Equals(QualificationStatus.Pass) && _showOkFiles)
                     {
                         RegistryOkFiles obj = new RegistryOkFiles();
                         obj.Key = checkResult.KeyPath;
@@ -603,7 +603,7 @@ namespace Agilent.IQ.ReportGeneration
             {
                 // Seeing any Assembly destination turns on the GAC section, even when it ends up
                 // with no rows.
-                if (destination.DestinationType.Equals(QualifiedDestinationType.Assembly))
+                if (destination.DestinationType.Equals(QualifiedDestinationType.GAC))
                 {
                     _showGacFiles = true;
                     if (destination.FileResults == null)
@@ -620,7 +620,7 @@ namespace Agilent.IQ.ReportGeneration
                             obj.FullPath = result.FullPath;
                             _gacMissingFiles.Add(obj);
                         }
-                        else if (result.Status.Equals(QualificationStatus.Ok) && _showOkFiles)
+                        else if (result.Status.Equals(QualificationStatus.Pass) && _showOkFiles)
                         {
                             OkFileSummary obj = new OkFileSummary();
                             obj.FullPath = result.FullPath;
@@ -669,13 +669,13 @@ namespace Agilent.IQ.ReportGeneration
             // appended in a fixed order. For example, a reason containing both "Checksum" and
             // "Version" yields ChecksumMismatch + "," + VersionMismatch. A null or empty reason
             // yields an empty string.
-            if (reason.Contains(FileCheckFailType.NoComReg.ToString()))
+            if (reason.Contains(FileCheckFailType.NotRegistered.ToString()))
                 reasonString = Resources.NotRegistered + ",";
-            if (reason.Contains(FileCheckFailType.Checksum.ToString()))
+            if (reason.Contains(FileCheckFailType.ChecksumMismatch.ToString()))
                 reasonString = reasonString + Resources.ChecksumMismatch + ",";
-            if (reason.Contains(FileCheckFailType.Missing.ToString()))
+            if (reason.Contains(FileCheckFailType.FileMissing.ToString()))
                 reasonString = reasonString + Resources.FileMissing + ",";
-            if (reason.Contains(FileCheckFailType.Version.ToString()))
+            if (reason.Contains(FileCheckFailType.VersionMismatch.ToString()))
                 reasonString = reasonString + Resources.VersionMismatch;
 
             return reasonString;
@@ -687,11 +687,11 @@ namespace Agilent.IQ.ReportGeneration
             // including Aborted, gives an empty verdict, though Aborted never reaches this method.
             switch (status)
             {
-                case QualificationStatus.Ok:
+                case QualificationStatus.Pass:
                     return Resources.Pass;
                 case QualificationStatus.Fail:
                     return Resources.Fail;
-                case QualificationStatus.Exception:
+                case QualificationStatus.PassWithException:
                     return Resources.PassWithException;
                 default:
                     return string.Empty;

@@ -159,7 +159,8 @@ namespace Agilent.IQ.Common.Lookups
     
     	public string GetValue(string fileName)
     	{
-    		return Utility.GetIniValue(fileName, SectionName, ValueName);
+    		string value = Utility.GetIniValue(fileName, SectionName, ValueName);
+    		return TrimEnd == 0 ? value : value.Substring(0, value.Length - TrimEnd);
     	}
     
     	public sealed override bool Equals(object obj)
@@ -869,6 +870,17 @@ namespace Agilent.IQ.DataTypes
             get;
             set;
         }
+    }
+
+    /// <remarks/>
+    [System.SerializableAttribute()]
+    public enum YesNo {
+        
+        /// <remarks/>
+        yes,
+        
+        /// <remarks/>
+        no,
     }
 
     /// <remarks/>

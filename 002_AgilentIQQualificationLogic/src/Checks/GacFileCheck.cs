@@ -37,10 +37,10 @@ namespace Agilent.IQ.QualificationLogic.Checks
 
             if (System.IO.Directory.Exists(gacCache))
             {
-                // When the cache location is set, both roots point at it, so one File.Exists test
-                // is simply repeated.
-                gacRoot1 = gacCache;
-                gacRoot2 = gacCache;  //There should never really be a thing in the 2nd location.
+                // When the cache location is set, both roots point at the file under it, so one
+                // File.Exists test is simply repeated.
+                gacRoot1 = Path.Combine(gacCache, FileName);
+                gacRoot2 = gacRoot1;  //There should never really be a thing in the 2nd location.
             }
             else
             {
