@@ -55,7 +55,7 @@ namespace Agilent.Utils.IQTUtility
         private static void Main(string[] args)
         {
             //// Checks for Admin rights.
-            WindowsPrincipal principal = new WindowsPrincipal(WindowsIdentity.GetCurrent(TokenAccessLevels.MaximumAllowed));
+            WindowsPrincipal principal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
 
             // Without administrator rights this instance never does the work itself. In the
             // default domain it starts a copy of itself through the shell with the "runas" verb
