@@ -77,3 +77,52 @@ namespace Agilent.IQ.Tests
         }
     }
 }
+
+namespace Agilent.IQ.Tests
+{
+    using System.Collections.Generic;
+    using System.Text;
+    using Microsoft.Win32;
+
+    /// <summary>An MSI product table for the msi stand-in, named by MSI_PRODUCTS_INI while the object lives.</summary>
+    internal sealed class MsiTable : IDisposable
+    {
+        public const string IqtUpgradeCode = "{6DAFE8FB-0FD2-4BC8-914F-6DB9F9CE40DF}";
+        private readonly TempFolder _folder = new TempFolder();
+        private readonly StringBuilder _text = new StringBuilder();
+
+        public MsiTable Product(string productCode, params string[] keyValues)
+        {
+            _text.AppendLine("[" + productCode + "]");
+            foreach (var keyValue in keyValues) _text.AppendLine(keyValue);
+            Environment.SetEnvironmentVariable("MSI_PRODUCTS_INI", _folder.Write("msi.ini", _text.ToString()));
+            return this;
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("MSI_PRODUCTS_INI", null);
+            _folder.Dispose();
+        }
+    }
+
+    /// <summary>A key under HKEY_LOCAL_MACHINE\SOFTWARE\IQTests that is deleted afterwards.</summary>
+    internal sealed class TestKey : IDisposable
+    {
+        public TestKey(IDictionary<string, object> values = null)
+        {
+            SubKey = @"SOFTWARE\IQTests\" + Guid.NewGuid().ToString("N");
+            using (var key = Registry.LocalMachine.CreateSubKey(SubKey))
+                foreach (var pair in values ?? new Dictionary<string, object>()) key.SetValue(pair.Key, pair.Value);
+        }
+
+        public string SubKey { get; private set; }
+
+        public string Name { get { return @"HKEY_LOCAL_MACHINE\" + SubKey; } }
+
+        public void Dispose()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(SubKey, false);
+        }
+    }
+}
