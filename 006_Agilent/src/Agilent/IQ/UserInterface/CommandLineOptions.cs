@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Agilent.IQ.UserInterface.Properties;
-using NDesk.Options;
+using Mono.Options;
 
 namespace Agilent.IQ.UserInterface {
     class CommandLineOptions {
