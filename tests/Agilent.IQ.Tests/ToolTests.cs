@@ -1,0 +1,95 @@
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Agilent.IQ.UserInterface;
+using Xunit;
+
+namespace Agilent.IQ.Tests
+{
+    public class ToolTests
+    {
+        [Fact]
+        public void QuietAndSilentSwitchesLeaveOnlyTheHtmlReportUnlessOthersAreNamed()
+        {
+            var quiet = new CommandLineOptions(new[] { "-qt" });
+            Assert.True(quiet.Silent && quiet.Quiet && quiet.HtmlReport);
+            Assert.False(quiet.PdfReport || quiet.XmlReport || quiet.OpenReportsAfter);
+
+            var silent = new CommandLineOptions(new[] { "-silent", "-pdf", "-ok", "-single" });
+            Assert.True(silent.Silent && silent.HtmlReport && silent.PdfReport && silent.ShowOkFiles && silent.SingleReport);
+            Assert.False(silent.Quiet || silent.XmlReport);
+        }
+
+        [Fact]
+        public void ProductSwitchSplitsNamesOnCommasAndSemicolons()
+        {
+            var options = new CommandLineOptions(new[] { "-p:\"Lab, Pump;;Detector\"", "--product=Single Name" });
+
+            Assert.Equal(new[] { "Lab", "Pump", "Detector", "Single Name" }, options.Products);
+        }
+
+        [Fact]
+        public void DefaultsComeFromTheSettings()
+        {
+            var options = new CommandLineOptions(new string[0]);
+
+            Assert.True(options.HtmlReport && options.PdfReport);
+            Assert.False(options.XmlReport || options.ShowOkFiles || options.SingleReport || options.OpenReportsAfter || options.ExitOnFinish || options.Silent || options.ShowHelp);
+        }
+
+        private static Process Start(string exe, string arguments)
+        {
+            var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + arguments)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            return Process.Start(start);
+        }
+
+        [Fact]
+        public void SilentRunVerifiesTheNamedProductWritesItsReportsAndExits()
+        {
+            string outBin = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ToolTests).Assembly.Location), "../../../../../out/bin"));
+            using (var install = new TempFolder())
+            using (var app = new TempFolder())
+            using (new MsiTable().Product("{AAAAAAAA-0000-0000-0000-000000000001}", "UpgradeCode=" + MsiTable.IqtUpgradeCode, "State=5",
+                       "VersionMajor=3", "VersionMinor=1", "InstallLocation=" + install.Path))
+            {
+                Directory.CreateDirectory(Path.Combine(install.Path, "bin"));
+                foreach (var file in Directory.GetFiles(outBin)) File.Copy(file, Path.Combine(install.Path, "bin", Path.GetFileName(file)));
+                string good = app.Write("good.txt", "contents");
+                install.Write("IQProducts/Bench/base.xml", Ref.File("<BASE/>", Ref.FixedProduct("Bench", "1.0"),
+                    Ref.FixedFolder(app.Path, Ref.FileEntry("good.txt", null, Ref.Checksum(good)), Ref.FileEntry("missing.txt", null, "1234"))));
+                install.Write("IQProducts/Other/base.xml", Ref.File("<BASE/>", Ref.FixedProduct("Other", "1.0"), Ref.FixedFolder(app.Path)));
+                string exe = Path.Combine(install.Path, "bin", "Agilent.IQ.IQTInvoker.exe");
+
+                using (var help = Start(exe, "-h"))
+                {
+                    string usage = help.StandardOutput.ReadToEnd();
+                    Assert.True(help.WaitForExit(60000));
+                    Assert.Equal(0, help.ExitCode);
+                    Assert.Contains("-silent", usage);
+                }
+
+                using (var run = Start(exe, "-silent -p:bench -xml"))
+                {
+                    var error = run.StandardError.ReadToEndAsync();
+                    run.StandardOutput.ReadToEnd();
+                    Assert.True(run.WaitForExit(120000));
+                    Assert.Equal(0, run.ExitCode);
+                    Assert.Equal("", error.Result);
+                }
+
+                var reports = Directory.GetFiles(Path.Combine(install.Path, "IQReports")).Select(Path.GetFileName).OrderBy(n => n).ToArray();
+                Assert.Equal(2, reports.Length);
+                Assert.Matches(@"^Bench_\d{8}_\d{6}\.html$", reports[0]);
+                Assert.Matches(@"^Bench_\d{8}_\d{6}\.xml$", reports[1]);
+                string html = File.ReadAllText(Path.Combine(install.Path, "IQReports", reports[0]));
+                Assert.Contains("missing.txt</td><td class=\"Fail\">Fail</td>", html);
+                Assert.DoesNotContain("good.txt", html);
+            }
+        }
+    }
+}
