@@ -69,4 +69,5 @@ char *realpath(const char *path, char *resolved) { MAPPED(p, path); NEXT(realpat
 ssize_t readlink(const char *path, char *buf, size_t size) { MAPPED(p, path); NEXT(readlink); return next_readlink(p, buf, size); }
 int rename(const char *from, const char *to) { MAPPED(f, from); MAPPED(t, to); NEXT(rename); return next_rename(f, t); }
 int link(const char *from, const char *to) { MAPPED(f, from); MAPPED(t, to); NEXT(link); return next_link(f, t); }
+void *dlopen(const char *path, int flags) { MAPPED(p, path); NEXT(dlopen); return next_dlopen(p, flags); }
 int symlink(const char *target, const char *path) { MAPPED(t, target); MAPPED(p, path); NEXT(symlink); return next_symlink(t, p); }

@@ -48,17 +48,55 @@ namespace Agilent.IQ.Tests
             return Process.Start(start);
         }
 
+        /// <summary>A scratch install folder with a copy of out/bin, named by the MSI table as the tool's InstallLocation.</summary>
+        private static MsiTable Install(TempFolder install)
+        {
+            string outBin = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ToolTests).Assembly.Location), "../../../../../out/bin"));
+            Directory.CreateDirectory(Path.Combine(install.Path, "bin"));
+            foreach (var file in Directory.GetFiles(outBin)) File.Copy(file, Path.Combine(install.Path, "bin", Path.GetFileName(file)));
+            return new MsiTable().Product("{AAAAAAAA-0000-0000-0000-000000000001}", "UpgradeCode=" + MsiTable.IqtUpgradeCode, "State=5",
+                "VersionMajor=3", "VersionMinor=1", "InstallLocation=" + install.Path);
+        }
+
+        private static void RunToEnd(Process process)
+        {
+            using (process)
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                process.StandardOutput.ReadToEnd();
+                Assert.True(process.WaitForExit(120000));
+                Assert.Equal(0, process.ExitCode);
+                Assert.Equal("", error.Result);
+            }
+        }
+
+        [Fact]
+        public void UtilityCopiesReferenceFilesRunsTheToolAndRemovesThem()
+        {
+            using (var install = new TempFolder())
+            using (var source = new TempFolder())
+            using (Install(install))
+            {
+                string refFile = source.Write("lab.xml", Ref.File("<BASE/>", Ref.FixedProduct("Lab Bench", "1.0"), Ref.FixedFolder(source.Path, Ref.FileEntry("absent.txt", null, "1"))));
+                string utility = Path.Combine(install.Path, "bin", "Agilent.Utils.IQTUtility.exe");
+
+                RunToEnd(Start(utility, "cx -p:Lab Bench -f:" + refFile + " -silent"));
+
+                Assert.True(File.Exists(Path.Combine(install.Path, "IQProducts", "Lab Bench", "lab.xml")));
+                Assert.Matches(@"^Lab Bench_\d{8}_\d{6}\.html$", Path.GetFileName(Directory.GetFiles(Path.Combine(install.Path, "IQReports")).Single()));
+
+                RunToEnd(Start(utility, "rm -p:Lab Bench"));
+                Assert.False(Directory.Exists(Path.Combine(install.Path, "IQProducts", "Lab Bench")));
+            }
+        }
+
         [Fact]
         public void SilentRunVerifiesTheNamedProductWritesItsReportsAndExits()
         {
-            string outBin = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ToolTests).Assembly.Location), "../../../../../out/bin"));
             using (var install = new TempFolder())
             using (var app = new TempFolder())
-            using (new MsiTable().Product("{AAAAAAAA-0000-0000-0000-000000000001}", "UpgradeCode=" + MsiTable.IqtUpgradeCode, "State=5",
-                       "VersionMajor=3", "VersionMinor=1", "InstallLocation=" + install.Path))
+            using (Install(install))
             {
-                Directory.CreateDirectory(Path.Combine(install.Path, "bin"));
-                foreach (var file in Directory.GetFiles(outBin)) File.Copy(file, Path.Combine(install.Path, "bin", Path.GetFileName(file)));
                 string good = app.Write("good.txt", "contents");
                 install.Write("IQProducts/Bench/base.xml", Ref.File("<BASE/>", Ref.FixedProduct("Bench", "1.0"),
                     Ref.FixedFolder(app.Path, Ref.FileEntry("good.txt", null, Ref.Checksum(good)), Ref.FileEntry("missing.txt", null, "1234"))));
@@ -73,14 +111,7 @@ namespace Agilent.IQ.Tests
                     Assert.Contains("-silent", usage);
                 }
 
-                using (var run = Start(exe, "-silent -p:bench -xml"))
-                {
-                    var error = run.StandardError.ReadToEndAsync();
-                    run.StandardOutput.ReadToEnd();
-                    Assert.True(run.WaitForExit(120000));
-                    Assert.Equal(0, run.ExitCode);
-                    Assert.Equal("", error.Result);
-                }
+                RunToEnd(Start(exe, "-silent -p:bench -xml"));
 
                 var reports = Directory.GetFiles(Path.Combine(install.Path, "IQReports")).Select(Path.GetFileName).OrderBy(n => n).ToArray();
                 Assert.Equal(2, reports.Length);
