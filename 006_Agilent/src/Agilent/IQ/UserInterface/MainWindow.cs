@@ -132,7 +132,7 @@ namespace Agilent.IQ.UserInterface
             {
                 var result = selected.Suite.Qualify(selected.Manifests, OnStatus, worker, e);
                 result.ShowOkFiles = _options.ShowOkFiles;
-                lock (_results) _results.Add(result);
+                _results.Add(result);
                 if (worker.CancellationPending) break;
             }
         }
@@ -168,7 +168,7 @@ namespace Agilent.IQ.UserInterface
         private void OnWorkCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             if (e.Error != null) ShowError(e.Error);
-            lock (_results) WriteReports();
+            WriteReports();
             verifyButton.Enabled = true;
             productList.Enabled = true;
             cancelButton.Enabled = false;
