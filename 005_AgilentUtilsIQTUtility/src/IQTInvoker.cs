@@ -249,10 +249,12 @@ namespace Agilent.Utils.IQTUtility
                         string replacementDirectoryPath = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
                         // The AddOns folder is looked up beside the parent of this executable's
                         // folder and merged into the install folder. Any failure is swallowed so
-                        // that a bad copy never stops the launch.
+                        // that a bad copy never stops the launch. When this executable runs
+                        // from the install folder itself, the folder is already in place (Mono
+                        // would empty a file copied onto itself).
                         replacementDirectoryPath = Directory.GetParent(replacementDirectoryPath).FullName;
                         replacementDirectoryPath = Path.Combine(replacementDirectoryPath, "AddOns");
-                        if (Directory.Exists(replacementDirectoryPath))
+                        if (Directory.Exists(replacementDirectoryPath) && !string.Equals(replacementDirectoryPath, Path.GetFullPath(Path.Combine(_iqtFolder, "AddOns")), StringComparison.OrdinalIgnoreCase))
                         {
                             CopyDirectory(replacementDirectoryPath, Path.Combine(_iqtFolder, "AddOns"));
                         }
@@ -820,9 +822,10 @@ namespace Agilent.Utils.IQTUtility
             // Resolves IQProducts\<product name> and throws unless the result lies strictly inside
             // IQProducts. "..\x" and rooted names resolve outside and are rejected. "." is also
             // rejected because it resolves to IQProducts itself. The trailing separator in the
-            // prefix keeps a sibling such as IQProductsOld from passing.
+            // prefix keeps a sibling such as IQProductsOld from passing. A backslash in the name
+            // is taken as the separator also where it is not one (Mono), as Windows takes it.
             string productsFolder = Path.GetFullPath(Path.Combine(_iqtFolder, "IQProducts"));
-            string productSpecificFolder = Path.GetFullPath(Path.Combine(productsFolder, this.pName));
+            string productSpecificFolder = Path.GetFullPath(Path.Combine(productsFolder, this.pName.Replace('\\', Path.DirectorySeparatorChar)));
             string productsPrefix = productsFolder.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
 
             if (!productSpecificFolder.StartsWith(productsPrefix, StringComparison.OrdinalIgnoreCase))

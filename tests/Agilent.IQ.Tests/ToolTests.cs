@@ -71,7 +71,7 @@ namespace Agilent.IQ.Tests
         }
 
         [Fact]
-        public void UtilityCopiesReferenceFilesRunsTheToolAndRemovesThem()
+        public void UtilityCopiesReferenceFilesRunsTheQuietToolAndRemovesTheProduct()
         {
             using (var install = new TempFolder())
             using (var source = new TempFolder())
@@ -80,13 +80,83 @@ namespace Agilent.IQ.Tests
                 string refFile = source.Write("lab.xml", Ref.File("<BASE/>", Ref.FixedProduct("Lab Bench", "1.0"), Ref.FixedFolder(source.Path, Ref.FileEntry("absent.txt", null, "1"))));
                 string utility = Path.Combine(install.Path, "bin", "Agilent.Utils.IQTUtility.exe");
 
-                RunToEnd(Start(utility, "cx -p:Lab Bench -f:" + refFile + " -silent"));
+                RunToEnd(Start(utility, "cx -p:Lab Bench -f:" + refFile + " -qt"));
 
                 Assert.True(File.Exists(Path.Combine(install.Path, "IQProducts", "Lab Bench", "lab.xml")));
                 Assert.Matches(@"^Lab Bench_\d{8}_\d{6}\.html$", Path.GetFileName(Directory.GetFiles(Path.Combine(install.Path, "IQReports")).Single()));
 
                 RunToEnd(Start(utility, "rm -p:Lab Bench"));
                 Assert.False(Directory.Exists(Path.Combine(install.Path, "IQProducts", "Lab Bench")));
+            }
+        }
+
+        [Fact]
+        public void UtilityCopySkipsMissingFilesAndRemoveDropsTheFolderOnceEmpty()
+        {
+            using (var install = new TempFolder())
+            using (var source = new TempFolder())
+            using (Install(install))
+            {
+                string a = source.Write("a.xml", "<PRODUCT/>"), b = source.Write("b.xml", "<PRODUCT/>");
+                string utility = Path.Combine(install.Path, "bin", "Agilent.Utils.IQTUtility.exe");
+                string product = Path.Combine(install.Path, "IQProducts", "Lab");
+
+                RunToEnd(Start(utility, "cp -p:Lab -f:" + a + "," + Path.Combine(source.Path, "none.xml") + ",\"" + b + "\""));
+                Assert.Equal(new[] { "a.xml", "b.xml" }, Directory.GetFiles(product).Select(Path.GetFileName).OrderBy(n => n));
+
+                RunToEnd(Start(utility, "rm -p:Lab -f:a.xml"));
+                Assert.Equal(new[] { "b.xml" }, Directory.GetFiles(product).Select(Path.GetFileName));
+
+                RunToEnd(Start(utility, "rm -p:Lab -f:b.xml"));
+                Assert.False(Directory.Exists(product));
+
+                RunToEnd(Start(utility, "cp -p:Lab -f:" + Path.Combine(source.Path, "none.xml")));
+                Assert.False(Directory.Exists(product));
+            }
+        }
+
+        [Fact]
+        public void UtilityMergesAddOnsIntoTheHighestInstalledVersionAndUsesTheToolBesideIt()
+        {
+            using (var install = new TempFolder())
+            using (var installed = new TempFolder())
+            using (var source = new TempFolder())
+            using (Install(install).Product("{AAAAAAAA-0000-0000-0000-000000000002}", "UpgradeCode=" + MsiTable.IqtUpgradeCode, "State=5",
+                "VersionMajor=3", "VersionMinor=12", "InstallLocation=" + installed.Path))
+            {
+                install.Write("AddOns/Extra/extra.xml", "extra");
+                install.Write("AddOns/own.txt", "own");
+                string utility = Path.Combine(install.Path, "bin", "Agilent.Utils.IQTUtility.exe");
+
+                RunToEnd(Start(utility, "cp -p:Lab -f:" + source.Write("a.xml", "<PRODUCT/>")));
+
+                Assert.Equal("extra", File.ReadAllText(Path.Combine(installed.Path, "AddOns", "Extra", "extra.xml")));
+                Assert.Equal("own", File.ReadAllText(Path.Combine(install.Path, "AddOns", "own.txt")));
+                Assert.True(File.Exists(Path.Combine(install.Path, "IQProducts", "Lab", "a.xml")));
+                Assert.False(Directory.Exists(Path.Combine(installed.Path, "IQProducts")));
+            }
+        }
+
+        [Fact]
+        public void UtilityLeavesTheInstallFolderAsItWasOnWrongInput()
+        {
+            using (var install = new TempFolder())
+            using (var source = new TempFolder())
+            using (Install(install))
+            {
+                install.Write("AddOns/own.txt", "own");
+                string a = source.Write("a.xml", "<PRODUCT/>");
+                string utility = Path.Combine(install.Path, "bin", "Agilent.Utils.IQTUtility.exe");
+                var before = Directory.GetFileSystemEntries(install.Path, "*", SearchOption.AllDirectories).OrderBy(n => n).ToArray();
+
+                // Mono splits the argument string as a shell does, so the single quotes keep the backslashes.
+                foreach (var arguments in new[] { "mv -p:Lab -f:" + a, "cp -f:" + a, "cp -p:Lab", "cx -p:Lab -qt", "cp '-p:..\\x' -f:" + a, "rm '-p:..\\bin'", "rm -p:." })
+                {
+                    RunToEnd(Start(utility, arguments));
+                    Assert.Equal(before, Directory.GetFileSystemEntries(install.Path, "*", SearchOption.AllDirectories).OrderBy(n => n).ToArray());
+                }
+
+                Assert.Equal("own", File.ReadAllText(Path.Combine(install.Path, "AddOns", "own.txt")));
             }
         }
 
