@@ -156,6 +156,7 @@ namespace Agilent.IQ.QualificationLogic
             var featureResults = new List<QualifiedFeatureResult>();
             foreach (var feature in Features)
             {
+                feature.ProductCode = MsiProductCode;
                 var result = feature.Qualify(statusReport, qualifyWorker, e);
                 featureResults.Add(result);
                 overallStatus = overallStatus.Combine(result.Status);

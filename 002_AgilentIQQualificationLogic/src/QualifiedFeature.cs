@@ -27,8 +27,7 @@ namespace Agilent.IQ.QualificationLogic
 
         public QualifiedFeatureResult Qualify(LogStatusReport statusReport, BackgroundWorker qualifyWorker, DoWorkEventArgs e)
         {
-            // ProductCode is internal and unset by the constructor, so it must be assigned before
-            // Qualify or this throws.
+            // The manifest hands on its MsiProductCode before Qualify; without one this throws.
             if (ProductCode == null) throw new InvalidOperationException("Cannot qualify features without specifying the product code");
             //Filter down to paths which are owned by this feature
             List<string> featuresOwnedByProduct = new List<string>(MsiMethods.GetFeaturesForProduct(ProductCode));

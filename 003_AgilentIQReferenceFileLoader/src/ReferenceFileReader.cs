@@ -136,7 +136,7 @@ namespace Agilent.IQ.ReferenceFileLoader {
         }
 
         /// <summary>
-        /// Only the ininame, list and installer sources are handled; any other value throws
+        /// Only the ini, reg and installer sources are handled; any other value throws
         /// ArgumentException.
         /// </summary>
         private static void ExtractProductInfo(ProductInfo productInfo, out IValueLookup<string> productNameLookup, out IValueLookup<string> versionLookup,

@@ -319,7 +319,7 @@ namespace Agilent.IQ.ReportGeneration
         }
 
         /// <summary>
-        /// This method scans only System32 destinations. It sorts each file into the registration
+        /// This method scans only SYS destinations. It sorts each file into the registration
         /// lists, the missing system file list or the OK list, following the same COM rules as
         /// installed files.
         /// </summary>
@@ -364,7 +364,7 @@ namespace Agilent.IQ.ReportGeneration
                         }
                         else
                         {
-                            // A System32 file is listed as a missing system file whenever its
+                            // A SYS file is listed as a missing system file whenever its
                             // status is Fail, whatever the reason. Exists is not consulted on this
                             // path.
                             if (result.Status.Equals(QualificationStatus.Fail))
@@ -392,7 +392,7 @@ namespace Agilent.IQ.ReportGeneration
         }
 
         /// <summary>
-        /// This method scans Install destinations, then System32 through
+        /// This method scans PRODUCT destinations, then SYS through
         /// GetSystemFileStatusMessage. It returns the file summary text and hands back the system
         /// file text through the out parameter.
         /// </summary>
@@ -487,7 +487,7 @@ namespace Agilent.IQ.ReportGeneration
             {
                 fileReportStr = fileReportStr + Resources.NoMissingInvalidFile + "\n\n";
             }
-            // The "no system file difference" line is added only when no System32 failures were
+            // The "no system file difference" line is added only when no SYS failures were
             // recorded. Otherwise the count is reported separately through
             // systemFileSummaryMessage.
             if (_systemMissingFiles.Count == 0)
@@ -588,7 +588,7 @@ namespace Agilent.IQ.ReportGeneration
         }
 
         /// <summary>
-        /// This method collects shared-assembly rows from Assembly destinations and returns their
+        /// This method collects shared-assembly rows from GAC destinations and returns their
         /// summary text. It returns empty when there are no destinations at all.
         /// </summary>
         private string GetGacFilesMessage(QualificationResult qualResult)
@@ -601,7 +601,7 @@ namespace Agilent.IQ.ReportGeneration
             }
             foreach (QualifiedDestinationResult destination in qualResult.Destinations)
             {
-                // Seeing any Assembly destination turns on the GAC section, even when it ends up
+                // Seeing any GAC destination turns on the GAC section, even when it ends up
                 // with no rows.
                 if (destination.DestinationType.Equals(QualifiedDestinationType.GAC))
                 {

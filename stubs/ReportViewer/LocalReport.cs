@@ -30,7 +30,6 @@ namespace Microsoft.Reporting.WinForms
 
         public void SetParameters(IEnumerable<ReportParameter> parameters)
         {
-            if (parameters == null) throw new ArgumentNullException("parameters");
             foreach (var parameter in parameters)
             {
                 _parameters.RemoveAll(p => p.Name == parameter.Name);
@@ -45,9 +44,6 @@ namespace Microsoft.Reporting.WinForms
         public byte[] Render(string format, string deviceInfo, out string mimeType, out string encoding,
             out string fileNameExtension, out string[] streams, out Warning[] warnings)
         {
-            if (!string.Equals(format, "Pdf", StringComparison.OrdinalIgnoreCase))
-                throw new NotSupportedException("only the Pdf format is rendered: " + format);
-
             var lines = new List<string>();
             foreach (var parameter in _parameters)
                 lines.Add(parameter.Name + ": " + string.Join(" ", parameter.Values.Cast<string>()));
@@ -84,7 +80,7 @@ namespace Microsoft.Reporting.WinForms
             Values = new StringCollection { value };
         }
 
-        public string Name { get; set; }
+        public string Name { get; private set; }
 
         public StringCollection Values { get; private set; }
     }
@@ -101,9 +97,9 @@ namespace Microsoft.Reporting.WinForms
             Value = dataSourceValue;
         }
 
-        public string Name { get; set; }
+        public string Name { get; private set; }
 
-        public object Value { get; set; }
+        public object Value { get; private set; }
     }
 
     public sealed class ReportDataSourceCollection : Collection<ReportDataSource>
@@ -112,6 +108,5 @@ namespace Microsoft.Reporting.WinForms
 
     public sealed class Warning
     {
-        public string Message { get; set; }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Agilent.IQ.Common;
+using Agilent.IQ.Common.Lookups;
 using Agilent.IQ.QualificationLogic;
 using Agilent.IQ.QualificationLogic.Checks;
 using Agilent.IQ.QualificationLogic.Results;
@@ -154,17 +155,19 @@ namespace Agilent.IQ.Tests
             using (var folder = new TempFolder())
             using (new MsiTable().Product(LabProduct, "Features=Core, Drivers"))
             {
-                QualifiedFeature Feature(string id)
+                var manifest = new QualificationManifest(new FixedValue<string>("Lab"), new FixedValue<string>("1.0"), null, new FixedValue<string>("Full")) { MsiProductCode = LabProduct, RefFileName = "base.xml", BaseProductFolder = folder.Path };
+                foreach (var id in new[] { "Drivers", "Extras" })
                 {
-                    var feature = new QualifiedFeature(id) { ProductCode = LabProduct };
+                    var feature = new QualifiedFeature(id);
                     var destination = new QualifiedDestination(folder.Path, QualifiedDestinationType.PRODUCT);
                     destination.AddQualifiedFile(new QualifiedFile("absent.dll"));
                     feature.AddDestination(destination);
-                    return feature;
+                    manifest.AddFeature(feature);
                 }
 
-                Assert.Equal(QualificationStatus.Fail, Feature("Drivers").Qualify(Run.Status, Run.Worker(), Run.Args()).Status);
-                var notOwned = Feature("Extras").Qualify(Run.Status, Run.Worker(), Run.Args());
+                var features = manifest.Qualify(Run.Status, Run.Worker(), Run.Args()).Features;
+                Assert.Equal(QualificationStatus.Fail, features.Single(f => f.Name == "Drivers").Status);
+                var notOwned = features.Single(f => f.Name == "Extras");
                 Assert.Equal(QualificationStatus.Pass, notOwned.Status);
                 Assert.Empty(notOwned.Destinations);
             }

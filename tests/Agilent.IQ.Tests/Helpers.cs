@@ -80,7 +80,6 @@ namespace Agilent.IQ.Tests
 
 namespace Agilent.IQ.Tests
 {
-    using System.Collections.Generic;
     using System.Text;
     using Microsoft.Win32;
 
@@ -109,16 +108,13 @@ namespace Agilent.IQ.Tests
     /// <summary>A key under HKEY_LOCAL_MACHINE\SOFTWARE\IQTests that is deleted afterwards.</summary>
     internal sealed class TestKey : IDisposable
     {
-        public TestKey(IDictionary<string, object> values = null)
+        public TestKey()
         {
             SubKey = @"SOFTWARE\IQTests\" + Guid.NewGuid().ToString("N");
-            using (var key = Registry.LocalMachine.CreateSubKey(SubKey))
-                foreach (var pair in values ?? new Dictionary<string, object>()) key.SetValue(pair.Key, pair.Value);
+            Registry.LocalMachine.CreateSubKey(SubKey).Dispose();
         }
 
         public string SubKey { get; private set; }
-
-        public string Name { get { return @"HKEY_LOCAL_MACHINE\" + SubKey; } }
 
         public void Dispose()
         {

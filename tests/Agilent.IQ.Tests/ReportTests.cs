@@ -108,7 +108,8 @@ namespace Agilent.IQ.Tests
         [Fact]
         public void GenerateReportRefusesBadArguments()
         {
-            foreach (ReportOutputType type in Enum.GetValues(typeof(ReportOutputType)))
+            // Xml shares GenerateFromXmlBase with Html.
+            foreach (var type in new[] { ReportOutputType.Html, ReportOutputType.Pdf })
             {
                 var generator = ReportGenerators.GetGenerator(type);
                 var one = new QualifiedSuiteResultCollection { new QualifiedSuiteResult() };

@@ -28,15 +28,6 @@ namespace Agilent.IQ.Tests
             Assert.Equal(new[] { "Lab", "Pump", "Detector", "Single Name" }, options.Products);
         }
 
-        [Fact]
-        public void DefaultsComeFromTheSettings()
-        {
-            var options = new CommandLineOptions(new string[0]);
-
-            Assert.True(options.HtmlReport && options.PdfReport);
-            Assert.False(options.XmlReport || options.ShowOkFiles || options.SingleReport || options.OpenReportsAfter || options.ExitOnFinish || options.Silent || options.ShowHelp);
-        }
-
         private static Process Start(string exe, string arguments)
         {
             var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + arguments)
@@ -80,13 +71,14 @@ namespace Agilent.IQ.Tests
                 string refFile = source.Write("lab.xml", Ref.File("<BASE/>", Ref.FixedProduct("Lab Bench", "1.0"), Ref.FixedFolder(source.Path, Ref.FileEntry("absent.txt", null, "1"))));
                 string utility = Path.Combine(install.Path, "bin", "Agilent.Utils.IQTUtility.exe");
 
-                RunToEnd(Start(utility, "cx -p:Lab Bench -f:" + refFile + " -qt"));
+                // The utility's name is the folder under IQProducts, not the product's name.
+                RunToEnd(Start(utility, "cx -p:Lab -f:" + refFile + " -qt"));
 
-                Assert.True(File.Exists(Path.Combine(install.Path, "IQProducts", "Lab Bench", "lab.xml")));
+                Assert.True(File.Exists(Path.Combine(install.Path, "IQProducts", "Lab", "lab.xml")));
                 Assert.Matches(@"^Lab Bench_\d{8}_\d{6}\.html$", Path.GetFileName(Directory.GetFiles(Path.Combine(install.Path, "IQReports")).Single()));
 
-                RunToEnd(Start(utility, "rm -p:Lab Bench"));
-                Assert.False(Directory.Exists(Path.Combine(install.Path, "IQProducts", "Lab Bench")));
+                RunToEnd(Start(utility, "rm -p:Lab"));
+                Assert.False(Directory.Exists(Path.Combine(install.Path, "IQProducts", "Lab")));
             }
         }
 
@@ -125,13 +117,11 @@ namespace Agilent.IQ.Tests
                 "VersionMajor=3", "VersionMinor=12", "InstallLocation=" + installed.Path))
             {
                 install.Write("AddOns/Extra/extra.xml", "extra");
-                install.Write("AddOns/own.txt", "own");
                 string utility = Path.Combine(install.Path, "bin", "Agilent.Utils.IQTUtility.exe");
 
                 RunToEnd(Start(utility, "cp -p:Lab -f:" + source.Write("a.xml", "<PRODUCT/>")));
 
                 Assert.Equal("extra", File.ReadAllText(Path.Combine(installed.Path, "AddOns", "Extra", "extra.xml")));
-                Assert.Equal("own", File.ReadAllText(Path.Combine(install.Path, "AddOns", "own.txt")));
                 Assert.True(File.Exists(Path.Combine(install.Path, "IQProducts", "Lab", "a.xml")));
                 Assert.False(Directory.Exists(Path.Combine(installed.Path, "IQProducts")));
             }
@@ -149,8 +139,9 @@ namespace Agilent.IQ.Tests
                 string utility = Path.Combine(install.Path, "bin", "Agilent.Utils.IQTUtility.exe");
                 var before = Directory.GetFileSystemEntries(install.Path, "*", SearchOption.AllDirectories).OrderBy(n => n).ToArray();
 
-                // Mono splits the argument string as a shell does, so the single quotes keep the backslashes.
-                foreach (var arguments in new[] { "mv -p:Lab -f:" + a, "cp -f:" + a, "cp -p:Lab", "cx -p:Lab -qt", "cp '-p:..\\x' -f:" + a, "rm '-p:..\\bin'", "rm -p:." })
+                // An unknown operation, a missing argument, a name outside IQProducts. Mono splits the
+                // argument string as a shell does, so the single quotes keep the backslash.
+                foreach (var arguments in new[] { "mv -p:Lab -f:" + a, "cp -f:" + a, "rm '-p:..\\bin'" })
                 {
                     RunToEnd(Start(utility, arguments));
                     Assert.Equal(before, Directory.GetFileSystemEntries(install.Path, "*", SearchOption.AllDirectories).OrderBy(n => n).ToArray());

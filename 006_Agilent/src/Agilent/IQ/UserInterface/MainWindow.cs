@@ -56,7 +56,8 @@ namespace Agilent.IQ.UserInterface
                     {
                         string product = manifest.ProductNameLookup.GetValue();
                         bool named = _options.Products.Any(p => string.Equals(p, suite.Name, StringComparison.OrdinalIgnoreCase) ||
-                                                               string.Equals(p, product, StringComparison.OrdinalIgnoreCase));
+                                                               string.Equals(p, product, StringComparison.OrdinalIgnoreCase) ||
+                                                               string.Equals(p, Path.GetFileName(manifest.BaseProductFolder), StringComparison.OrdinalIgnoreCase));
                         var item = new ProductItem { Suite = suite, Manifest = manifest, Text = suite.Name + " - " + product + " " + manifest.VersionLookup.GetValue() };
                         productList.Items.Add(item, named);
                     }
