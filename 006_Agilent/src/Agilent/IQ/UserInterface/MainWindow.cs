@@ -55,9 +55,8 @@ namespace Agilent.IQ.UserInterface
                     foreach (var manifest in suite.Manifests)
                     {
                         string product = manifest.ProductNameLookup.GetValue();
-                        bool named = _options.Products.Any(p => string.Equals(p, suite.Name, StringComparison.OrdinalIgnoreCase) ||
-                                                               string.Equals(p, product, StringComparison.OrdinalIgnoreCase) ||
-                                                               string.Equals(p, Path.GetFileName(manifest.BaseProductFolder), StringComparison.OrdinalIgnoreCase));
+                        var names = new[] { suite.Name, product, Path.GetFileName(manifest.BaseProductFolder) };
+                        bool named = _options.Products.Intersect(names, StringComparer.OrdinalIgnoreCase).Any();
                         var item = new ProductItem { Suite = suite, Manifest = manifest, Text = suite.Name + " - " + product + " " + manifest.VersionLookup.GetValue() };
                         productList.Items.Add(item, named);
                     }
