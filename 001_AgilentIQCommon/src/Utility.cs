@@ -266,7 +266,8 @@ namespace Agilent.IQ.Common {
             KeyValuePair<string, RegistryKey>[] possibleHives = new KeyValuePair<string, RegistryKey>[] {
                     new KeyValuePair<string, RegistryKey>("HKLM", Registry.LocalMachine),
                     new KeyValuePair<string, RegistryKey>("HKEY_LOCAL_MACHINE", Registry.LocalMachine),
-                    new KeyValuePair<string, RegistryKey>("HKCU", Registry.ClassesRoot),
+                    new KeyValuePair<string, RegistryKey>("HKCU", Registry.CurrentUser),
+                    new KeyValuePair<string, RegistryKey>("HKEY_CURRENT_USER", Registry.CurrentUser),
                     new KeyValuePair<string, RegistryKey>("HKEY_CLASSES_ROOT", Registry.ClassesRoot)
                 };
 
@@ -286,15 +287,15 @@ namespace Agilent.IQ.Common {
             RegistryKey hive = GetHiveForRegistryKey(KeyName);
             if (hive == null) return null;
 
-            RegistryKey key = null;
+            RegistryKey key = hive;
             RegistryKey result = null;
 
             // The 64-bit registry view is tried first, then the 32-bit view if the subkey is not
             // found there.
-            if (KeyName.StartsWith("HKEY_LOCAL_MACHINE")) {
+            if (hive == Registry.LocalMachine) {
                 key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
             }
-            else if (KeyName.StartsWith("HKEY_CLASSES_ROOT")) {
+            else if (hive == Registry.ClassesRoot) {
                 key = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry64);
             }
             // The subkey is everything after the first backslash; a name with no backslash has
@@ -304,10 +305,10 @@ namespace Agilent.IQ.Common {
 
             // If not found in 64 bits, we try in 32 bits
             if (result == null) {
-                if (KeyName.StartsWith("HKEY_LOCAL_MACHINE")) {
+                if (hive == Registry.LocalMachine) {
                     key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
                 }
-                else if (KeyName.StartsWith("HKEY_CLASSES_ROOT")) {
+                else if (hive == Registry.ClassesRoot) {
                     key = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry32);
                 }
                 result = key.OpenSubKey(strKey);
@@ -327,14 +328,14 @@ namespace Agilent.IQ.Common {
             RegistryKey hive = GetHiveForRegistryKey(keyName);
             if (hive == null) return null;
 
-            RegistryKey key = null ;
+            RegistryKey key = hive;
             RegistryKey result = null ;
             Object value = null;
 
-            if (keyName.StartsWith("HKEY_LOCAL_MACHINE")) {
+            if (hive == Registry.LocalMachine) {
                 key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
             }
-            else if (keyName.StartsWith("HKEY_CLASSES_ROOT")) {
+            else if (hive == Registry.ClassesRoot) {
                 key = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry64);
             }
             String strKey = keyName.Substring(keyName.IndexOf('\\') + 1);
@@ -349,10 +350,10 @@ namespace Agilent.IQ.Common {
                 }
                 else {
                     // We try in 32 bits
-                    if (keyName.StartsWith("HKEY_LOCAL_MACHINE")) {
+                    if (hive == Registry.LocalMachine) {
                         key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
                     }
-                    else if (keyName.StartsWith("HKEY_CLASSES_ROOT")) {
+                    else if (hive == Registry.ClassesRoot) {
                         key = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry32);
                     }
                     result = key.OpenSubKey(strKey);
@@ -366,10 +367,10 @@ namespace Agilent.IQ.Common {
             }
             else{
                 // We try in 32 bits
-                if (keyName.StartsWith("HKEY_LOCAL_MACHINE")) {
+                if (hive == Registry.LocalMachine) {
                     key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
                 }
-                else if (keyName.StartsWith("HKEY_CLASSES_ROOT")) {
+                else if (hive == Registry.ClassesRoot) {
                     key = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry32);
                 }
                 result = key.OpenSubKey(strKey);
@@ -505,6 +506,7 @@ namespace Agilent.IQ.Common {
                 // test the type library
                 IntPtr libAttrs;
                 pTypeLib.GetLibAttr(out libAttrs);
+                pTypeLib.ReleaseTLibAttr(libAttrs);
                 int count = pTypeLib.GetTypeInfoCount();
                 // A type library with no type infos counts as registered.
                 if (count == 0) {
@@ -519,6 +521,7 @@ namespace Agilent.IQ.Common {
                     IntPtr ppTypeAttr;
                     pTypeInfo.GetTypeAttr(out ppTypeAttr);
                     System.Runtime.InteropServices.ComTypes.TYPEATTR pTypeAttr = (System.Runtime.InteropServices.ComTypes.TYPEATTR)Marshal.PtrToStructure(ppTypeAttr, typeof(System.Runtime.InteropServices.ComTypes.TYPEATTR));
+                    pTypeInfo.ReleaseTypeAttr(ppTypeAttr);
 
                     try {
                         // The first class whose CLSID resolves to a ProgID is enough to return
@@ -557,7 +560,7 @@ namespace Agilent.IQ.Common {
         /// <param name="publicKeyToken">16 hex digits, all lower case, of the public key token found in the assembly</param>
         /// <returns>true if the assembly exists in the GAC, false if not</returns>
         /// <exception cref="ArgumentNullException"><paramref name="processorType"/>, <paramref name="name"/>, <paramref name="version"/>, <paramref name="culture"/> or <paramref name="publicKeyToken"/> is null</exception>
-        /// <exception cref="ArgumentException"><paramref name="processorType"/>, <paramref name="name"/>, <paramref name="version"/>, <paramref name="culture"/> or <paramref name="publicKeyToken"/> is empty</exception>
+        /// <exception cref="ArgumentException"><paramref name="processorType"/>, <paramref name="name"/>, <paramref name="version"/> or <paramref name="publicKeyToken"/> is empty</exception>
         /// <exception cref="FileNotFoundException">file does not exist in the GAC</exception>
         public static bool IsInGac(string processorType, string name, string version, string culture, string publicKeyToken) {
             return (GetLocationInGac(processorType, name, version, culture, publicKeyToken) != null);
@@ -576,7 +579,7 @@ namespace Agilent.IQ.Common {
             Validate.IsNotNullOrEmpty(processorType, "processorType");
             Validate.IsNotNullOrEmpty(name, "name");
             Validate.IsNotNullOrEmpty(version, "version");
-            Validate.IsNotNullOrEmpty(culture, "culture");
+            if (culture == null) throw new ArgumentNullException("culture");
             Validate.IsNotNullOrEmpty(publicKeyToken, "publicKeyToken");
 
             string windowsPath = GetWindowsPath();

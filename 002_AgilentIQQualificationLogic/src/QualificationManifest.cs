@@ -178,6 +178,7 @@ namespace Agilent.IQ.QualificationLogic
                 {
                     refPlusVersion = mergeVersion.ToString() + "." + mergeBuild.ToString();
                 }
+                baseRegKey.Close();
             }
 
 

@@ -199,9 +199,9 @@ namespace Agilent.IQ.QualificationLogic
                 // does not.
                 if (thisString.EndsWith("\\")) thisString = thisString.Substring(0, thisString.LastIndexOf("\\"));
                 if (otherString.EndsWith("\\")) otherString = otherString.Substring(0, otherString.LastIndexOf("\\"));
-                // Comparison uses culture-sensitive ToLower, unlike the invariant upper-casing
-                // used for file keys.
-                return thisString.ToLower().Equals(otherString.ToLower());
+                // Comparison lower-cases with the invariant culture, as the file keys are
+                // upper-cased.
+                return thisString.ToLowerInvariant().Equals(otherString.ToLowerInvariant());
             }
 
             return this.Lookup.Equals(destination.Lookup);

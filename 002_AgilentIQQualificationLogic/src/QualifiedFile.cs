@@ -48,6 +48,8 @@ namespace Agilent.IQ.QualificationLogic {
 			}
 			// Only SYS destinations handle WOW64 redirection; every other type just tests
 			// File.Exists once.
+			IntPtr oldValue = new IntPtr();
+			bool revertAfterChecks = false;
 			if(this.Destination.DestinationType == QualifiedDestinationType.SYS)
 			{
 				// file redirection issues
@@ -55,16 +57,14 @@ namespace Agilent.IQ.QualificationLogic {
 				{
 					// A 32-bit process on a 64-bit OS is redirected away from the native system
 					// folder, so the first test runs with redirection turned off.
-					IntPtr oldValue = new IntPtr();
-
 					bool wow64FilRedirDisabledFlag = Agilent.IQ.Common.NativeMethods.Wow64DisableWow64FsRedirection(ref oldValue);
 
 					// ok to enumerate directory
 					if (File.Exists(fullPath))
 					{
-						// Redirection is turned back on in both branches before any file check
-						// runs, so the checks below always see the redirected view.
-						wow64FilRedirDisabledFlag = Common.NativeMethods.Wow64RevertWow64FsRedirection(ref oldValue);
+						// Redirection stays off until the file checks below have run, so they
+						// read the native file that was found.
+						revertAfterChecks = true;
 					}
 					else
 					{
@@ -100,10 +100,14 @@ namespace Agilent.IQ.QualificationLogic {
             QualificationStatus status = QualificationStatus.Pass;
             // Each check sees the path after the GAC and redirection handling above; any non-pass
             // result fails the file.
-            foreach (IFileCheck check in FileChecks) {
-                FileCheckResults checkResults = check.Qualify(fullPath);
-                fileChecks.Add(checkResults);
-                status = status.Combine(checkResults.Status);
+            try {
+                foreach (IFileCheck check in FileChecks) {
+                    FileCheckResults checkResults = check.Qualify(fullPath);
+                    fileChecks.Add(checkResults);
+                    status = status.Combine(checkResults.Status);
+                }
+            } finally {
+                if (revertAfterChecks) Common.NativeMethods.Wow64RevertWow64FsRedirection(ref oldValue);
             }
             //strange thing - for version check we want the version plus the file checks pass fail.
             QualifiedFileResults results = new QualifiedFileResults(fullPath, status);

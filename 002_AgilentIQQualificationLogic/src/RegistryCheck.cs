@@ -100,9 +100,8 @@ namespace Agilent.IQ.QualificationLogic
                     if (ValueName != null)
                     {
                         string[] valueNames = keyToCheck.GetValueNames();
-                        // Value names are matched case-sensitively by Array.IndexOf, though
-                        // registry value names are case-insensitive.
-                        if (Array.IndexOf(valueNames, ValueName) == -1) return new RegistryCheckResult(KeyName, ValueName, null, QualificationStatus.Fail,Strings.RegistryValueNotFound);
+                        // Value names are matched without case, as the registry does.
+                        if (Array.FindIndex(valueNames, name => string.Equals(name, ValueName, StringComparison.OrdinalIgnoreCase)) == -1) return new RegistryCheckResult(KeyName, ValueName, null, QualificationStatus.Fail,Strings.RegistryValueNotFound);
                     }
                     // With a kind but no value name, the key's default value is the one whose kind
                     // is checked.

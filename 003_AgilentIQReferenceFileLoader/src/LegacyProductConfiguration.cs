@@ -189,6 +189,10 @@ namespace Agilent.IQ.ReferenceFileLoader
                 // and a null return, never a partly built manifest.
                 ReferenceFileContents rfContents = Utility.LoadReferenceFile(referenceFile);
 
+                // A later call on this configuration starts from empty dictionaries again.
+                fileDestinationDictionary.Clear();
+                pathInfoDictionary.Clear();
+                addonInfoDictionary.Clear();
                 QualificationManifest manifest = ReferenceFileReader.FromReferenceFile(rfContents,fileDestinationDictionary);
                 manifest.RefFileName = Path.GetFileName(referenceFile);
 
@@ -251,7 +255,8 @@ namespace Agilent.IQ.ReferenceFileLoader
                         addonKey = baseRefFilePatchInfo.PatchValueName + i;
                         rLook = new RegistryLookup(@"HKEY_LOCAL_MACHINE\" + pathKey1, addonKey);
                     }
-                    if (rLook.GetValue() != null)
+                    // A key probed by an earlier call is already in the list.
+                    if (rLook.GetValue() != null && !_patchKeys.Exists(key => key.PatchNameNode == pathKey1 && key.PatchNameValueName == addonKey))
                     {
                         PatchKeyInfo patchKeyInfo = new PatchKeyInfo(search1, pathKey1,
                             addonKey, rLook.GetValue(), baseRefFilePatchInfo.PatchesKeyName.Substring(baseRefFilePatchInfo.PatchesKeyName.IndexOf(@"\") + 1),
@@ -540,7 +545,7 @@ namespace Agilent.IQ.ReferenceFileLoader
                 string filePath = Utility.GetIniValue(FileName, INI_INSTALLTYPE_SECTION, INI_INSTALLTYPE_FILEPATH + n);
                 if (filePath.ToLower().Contains("<product>"))
                 {
-                    filePath = filePath.Replace("<product>", ProductPath);
+                    filePath = Regex.Replace(filePath, "<product>", match => ProductPath, RegexOptions.IgnoreCase);
                 }
 
                 string filePresence = Utility.GetIniValue(FileName, INI_INSTALLTYPE_SECTION, INI_INSTALLTYPE_FILEPRESENCE + n);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Diagnostics.CodeAnalysis;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Agilent.IQ.Common;
 using Agilent.IQ.QualificationLogic;
@@ -60,7 +61,7 @@ namespace Agilent.IQ.ReferenceFileLoader
                     if(!string.IsNullOrEmpty(refFileContents.ProductInfo.TargetDirSectionName) && refFileContents.ProductInfo.TargetDirSectionName.ToLower().Contains("wow6432node"))
                     {
                         String tempString = refFileContents.ProductInfo.TargetDirSectionName;
-                        tempString = tempString.Replace("Wow6432Node\\", ""); 
+                        tempString = Regex.Replace(tempString, @"Wow6432Node\\", "", RegexOptions.IgnoreCase); 
                         refFileContents.ProductInfo.TargetDirSectionName = tempString;
                     }
                     if(refFileContents.VerifyInfos != null)
@@ -68,7 +69,7 @@ namespace Agilent.IQ.ReferenceFileLoader
                         foreach(VerifyInfo verifyinfo in refFileContents.VerifyInfos)
                         {
                             if (!string.IsNullOrEmpty(verifyinfo.InstallDirSectionName) && verifyinfo.InstallDirSectionName.ToLower().Contains("wow6432node"))
-                               verifyinfo.InstallDirSectionName = verifyinfo.InstallDirSectionName.Replace("Wow6432Node\\", "");
+                               verifyinfo.InstallDirSectionName = Regex.Replace(verifyinfo.InstallDirSectionName, @"Wow6432Node\\", "", RegexOptions.IgnoreCase);
                         }
                     }
                     if (refFileContents.RegistryChecks != null)
@@ -78,7 +79,7 @@ namespace Agilent.IQ.ReferenceFileLoader
                             foreach (RegistryKeysToQualify regKey in regchecks.RegistryKeys)
                                 if (regKey.KeyName.ToLower().Contains("wow6432node"))
                                  {
-                                    regKey.KeyName = regKey.KeyName.Replace("Wow6432Node\\", "");	
+                                    regKey.KeyName = Regex.Replace(regKey.KeyName, @"Wow6432Node\\", "", RegexOptions.IgnoreCase);	
                                  }
                             }
                         }
@@ -142,12 +143,14 @@ namespace Agilent.IQ.ReferenceFileLoader
                             else
                             {
                                 // this condition is to check if user copy a patch reference file 
-                                // which is already existing , and increment patch id and update file.
-                                item.Id = (itemId + 1).ToString();
+                                // which is already existing , and increment patch id to the next free one and update file.
+                                int newId = itemId + 1;
+                                while (additionalRefFiles.ContainsKey(newId)) newId++;
+                                item.Id = newId.ToString();
                                 
-                                additionalRefFiles.Add(itemId + 1, refFileContents);
-                                mPatchInfo.Add(itemId + 1, new ManifestPatchInfo(item.Descriptor, "", (itemId + 1)));
-                                TraceError("Duplicate pacth id in patch reference file {0}, incremented  reference file Id, old id {1} with new id {2}", path, itemId.ToString(), (itemId + 1).ToString());
+                                additionalRefFiles.Add(newId, refFileContents);
+                                mPatchInfo.Add(newId, new ManifestPatchInfo(item.Descriptor, "", newId));
+                                TraceError("Duplicate pacth id in patch reference file {0}, incremented  reference file Id, old id {1} with new id {2}", path, itemId.ToString(), newId.ToString());
                             }
                             break;
                         case PatchReferenceFile.PatchType.addon:

@@ -109,10 +109,8 @@ namespace Agilent.IQ.ReferenceFileLoader {
                                 // cleared so the file is not verified twice.
                                 if (!destinationCheck.Lookup.Equals(destination.Lookup)) { // higher priority destination
                                     foreach (QualifiedFile fileCheck in destinationCheck.Files) {
-                                        // The suffix match is case-insensitive, but a shorter
-                                        // relative path that happens to end the key would also
-                                        // match; the first match wins.
-                                        if (key.ToLowerInvariant().EndsWith(fileCheck.RelativePath.ToLowerInvariant())) {
+                                        // The earlier entry is the one whose full path is the key.
+                                        if (Path.Combine(destinationCheck.Lookup.GetValue(), fileCheck.RelativePath).ToUpperInvariant() == key) {
                                             fileCheck.Update(file);
                                             file.RemoveFileChecks();
                                             break;
@@ -348,8 +346,8 @@ namespace Agilent.IQ.ReferenceFileLoader {
                     } else if (verifyInfo.InstallDirName.Contains("<TARGETDIR>")) {
                         fileType = QualifiedDestinationType.PRODUCT;
                         // "installer" in the section name means the target directory comes from
-                        // installer data for the product GUID. A null section name throws here.
-                        if (contents.ProductInfo.TargetDirSectionName.ToLower().Equals("installer")) {
+                        // installer data for the product GUID.
+                        if (string.Equals(contents.ProductInfo.TargetDirSectionName, "installer", StringComparison.OrdinalIgnoreCase)) {
                             installDirLookup = new MsiLookup(contents.ProductInfo.ProductGuid, contents.ProductInfo.TargetDirValueName);
                         } else {
                             // If either target-dir name is empty, installDirLookup stays null and
@@ -358,13 +356,13 @@ namespace Agilent.IQ.ReferenceFileLoader {
                                 installDirLookup = new RegistryLookup(contents.ProductInfo.TargetDirSectionName, contents.ProductInfo.TargetDirValueName);
                             }
                         }
-                        // For a value such as <TARGETDIR>\sub, only the text after the last
-                        // backslash is appended to the resolved directory. The result is then
-                        // frozen as a fixed value.
+                        // For a value such as <TARGETDIR>\sub\bin, the text after <TARGETDIR> is
+                        // appended to the resolved directory. The result is then frozen as a
+                        // fixed value.
                         if (!verifyInfo.InstallDirName.EndsWith("<TARGETDIR>")) {
                             string key = installDirLookup.GetValue();
                             if (!string.IsNullOrEmpty(key)) {
-                                string extraPath = verifyInfo.InstallDirName.Substring(verifyInfo.InstallDirName.LastIndexOf(@"\") + 1);
+                                string extraPath = verifyInfo.InstallDirName.Substring(verifyInfo.InstallDirName.IndexOf("<TARGETDIR>") + "<TARGETDIR>".Length).TrimStart('\\');
                                 if (!string.IsNullOrEmpty(extraPath)) {
                                     key = Path.Combine(key,extraPath);
                                 }

@@ -134,6 +134,7 @@ namespace Agilent.IQ.ReportGeneration
             _gacNotOkFiles.Clear();
             _registryOkFiles.Clear();
             _registryNotOkFiles.Clear();
+            _showGacFiles = false;
         }
 
         private IEnumerable<ReportParameter> GetReportParameters(QualificationResult qualResult)
@@ -608,7 +609,7 @@ namespace Agilent.IQ.ReportGeneration
                     _showGacFiles = true;
                     if (destination.FileResults == null)
                     {
-                        return gacNotFiles;
+                        continue;
                     }
                     foreach (QualifiedFileResults result in destination.FileResults)
                     {

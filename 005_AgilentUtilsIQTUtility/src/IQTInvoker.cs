@@ -575,25 +575,26 @@ namespace Agilent.Utils.IQTUtility
             try
             {
                 // With no product name every operation is skipped and true is still returned.
-                // Exceptions from the operations are logged and become false.
+                // Otherwise the operation's own result is returned; exceptions from the
+                // operations are logged and become false.
+                bool result = true;
                 if (!string.IsNullOrEmpty(this.pName))
                 {
                     switch (this.type)
                     {
                         case OperationType.cp:
-                            this.CopyFiles();
+                            result = this.CopyFiles();
                             break;
                         case OperationType.ex:
-                            this.ExecuteIqt();
+                            result = this.ExecuteIqt();
                             break;
                         case OperationType.cx:
-                            // The result of CopyFiles is not consulted; ExecuteIqt runs either
-                            // way.
-                            this.CopyFiles();
-                            this.ExecuteIqt();
+                            // ExecuteIqt runs even when CopyFiles fails, and both results count.
+                            result = this.CopyFiles();
+                            result = this.ExecuteIqt() && result;
                             break;
                         case OperationType.rm:
-                            this.DeleteFiles();
+                            result = this.DeleteFiles();
                             break;
                         default:
                             //// Do not do anything.
@@ -601,7 +602,7 @@ namespace Agilent.Utils.IQTUtility
                     }
                 }
 
-                return true;
+                return result;
             }
             catch (Exception ex)
             {

@@ -83,7 +83,7 @@ namespace Agilent.Utils.IQTUtility
             ResourceNameValid = 0x008,
             SetProcessDefault = 0x010,
             ApplicationNameValid = 0x020,
-            HModuleValid = 0x040
+            HModuleValid = 0x080
         }
 
         public enum ProcessorType : ushort

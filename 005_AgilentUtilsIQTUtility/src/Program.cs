@@ -155,7 +155,7 @@ namespace Agilent.Utils.IQTUtility
                     {
                         if (regex.IsMatch(args[argCount].ToLower().Trim()))
                         {
-                            if (args[argCount].Substring(0, 3).Equals("-p:") || args[argCount].Substring(0, 3).Equals("-f:"))
+                            if (args[argCount].Substring(0, 3).ToLower().Equals("-p:") || args[argCount].Substring(0, 3).ToLower().Equals("-f:"))
                             {
                                 char specifierType = char.Parse(args[argCount].Substring(1, 1));
 
@@ -168,7 +168,7 @@ namespace Agilent.Utils.IQTUtility
                                 // against the regex, and "-silent" cannot satisfy it that way,
                                 // hence its separate check.
                                 while (argCount < args.Length - 1 && (args[argCount + 1].Length < 3 || 
-                                    (!regex.IsMatch(args[argCount + 1].Substring(0, 3)) && 
+                                    (!regex.IsMatch(args[argCount + 1].Substring(0, 3).ToLower()) && 
                                     !string.Equals(args[argCount + 1], "-silent", StringComparison.OrdinalIgnoreCase))))
                                 {
                                     specifierValues.Append(" ");
@@ -198,15 +198,15 @@ namespace Agilent.Utils.IQTUtility
                                     iqtObject.ReferenceFiles.AddRange(temp);
                                 }
                             }
-                            else if (args[argCount].Substring(0, 3).Equals("-qt"))
+                            else if (args[argCount].Substring(0, 3).ToLower().Equals("-qt"))
                             {
                                 iqtObject.ExitUI = true;
                             }
-                            else if (args[argCount].Substring(0, 3).Equals("-ok"))
+                            else if (args[argCount].Substring(0, 3).ToLower().Equals("-ok"))
                             {
                                 iqtObject.ShowOkFiles = true;
                             }
-                            else if (args[argCount].Trim().Equals("-silent"))
+                            else if (args[argCount].Trim().Equals("-silent", StringComparison.OrdinalIgnoreCase))
                             {
                                 iqtObject.SilentMode = true;
                             }

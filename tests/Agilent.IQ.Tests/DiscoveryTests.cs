@@ -66,6 +66,9 @@ namespace Agilent.IQ.Tests
                     var legacy = suites[0].Manifests.Single();
                     Assert.Equal(new[] { "legacy.dll", "patched.dll" }, legacy.FileDestinations.SelectMany(d => d.Files).Select(f => f.RelativePath).OrderBy(n => n));
                     Assert.Equal("Legacy Patch 2", legacy.Patches.Single().Name);
+                    var config = new LegacyProductConfiguration(Path.Combine(install.Path, "IQConfigFiles/legacy.ini"));
+                    config.GetManifest(install.Path);
+                    Assert.Equal("Legacy Patch 2", config.GetManifest(install.Path).Patches.Single().Name);
                     Assert.Equal(new[] { "Detector", "Pump" }, suites[2].Manifests.Select(m => m.ProductNameLookup.GetValue()).OrderBy(n => n));
                 }
                 finally
@@ -102,7 +105,8 @@ namespace Agilent.IQ.Tests
                     "<PRODUCTINFO SOURCE=\"installer\"><PRODUCTNAMEVALUENAME>ProductName</PRODUCTNAMEVALUENAME><VERSIONVALUENAME>ProductVersion</VERSIONVALUENAME>" +
                     "<TARGETDIRSECTIONNAME>installer</TARGETDIRSECTIONNAME><TARGETDIRVALUENAME>InstallLocation</TARGETDIRVALUENAME><INSTALLTYPE>Full</INSTALLTYPE>" +
                     "<PRODUCTGUID>" + LabProduct + "</PRODUCTGUID></PRODUCTINFO>",
-                    "<VERIFYINFO FixedInstallFolder=\"true\"><INSTALLDIRNAME>&lt;TARGETDIR&gt;</INSTALLDIRNAME></VERIFYINFO>"));
+                    "<VERIFYINFO FixedInstallFolder=\"true\"><INSTALLDIRNAME>&lt;TARGETDIR&gt;</INSTALLDIRNAME></VERIFYINFO>" +
+                    "<VERIFYINFO FixedInstallFolder=\"true\"><INSTALLDIRNAME>&lt;TARGETDIR&gt;\\sub\\bin</INSTALLDIRNAME></VERIFYINFO>"));
                 string ini = target.Write("lab.ini", "[Info]\nName=Ini Analyzer\nVersion=5.0\nDir=" + target.Path + "/bin\n");
                 products.Write("FromIni/base.xml", Ref.File("<BASE/>",
                     "<PRODUCTINFO SOURCE=\"ini\"><CONFIGSOURCEPATH>" + ini + "</CONFIGSOURCEPATH><PRODUCTNAMESECTIONNAME>Info</PRODUCTNAMESECTIONNAME>" +
@@ -115,7 +119,7 @@ namespace Agilent.IQ.Tests
                 var fromIni = new LooseRefFileLoader(Path.Combine(products.Path, "FromIni")).GetManifest();
 
                 Assert.Equal("Lab Analyzer 4.2.1", fromMsi.ProductNameLookup.GetValue() + " " + fromMsi.VersionLookup.GetValue());
-                Assert.Equal(target.Path, fromMsi.FileDestinations.Single().Lookup.GetValue());
+                Assert.Equal(new[] { target.Path, Path.Combine(target.Path, @"sub\bin") }, fromMsi.FileDestinations.Select(d => d.Lookup.GetValue()));
                 Assert.Equal("Ini Analyzer 5.0", fromIni.ProductNameLookup.GetValue() + " " + fromIni.VersionLookup.GetValue());
                 Assert.Equal(target.Path, fromIni.FileDestinations.Single().Lookup.GetValue());
             }
@@ -191,6 +195,8 @@ namespace Agilent.IQ.Tests
                     var check = (GacFileResult)new GacFileCheck("GAC_MSIL/Lab/1.0/Lab.dll").Qualify(Run.Status, Run.Worker(), Run.Args());
                     Assert.Equal(QualificationStatus.Pass, check.Status);
                     Assert.Equal(QualificationStatus.Fail, new GacFileCheck("GAC_MSIL/Old/1.0/Old.dll").Qualify(Run.Status, Run.Worker(), Run.Args()).Status);
+                    windows.Write("Microsoft.NET/assembly/GAC_MSIL/Lab/v4.0_1.0.0.0__0123456789abcdef/Lab.dll", "x");
+                    Assert.True(Utility.IsInGac("GAC_MSIL", "Lab.dll", "1.0.0.0", "", "0123456789abcdef"));
                 }
                 finally
                 {

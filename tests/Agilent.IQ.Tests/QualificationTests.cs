@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Agilent.IQ.Common;
+using Agilent.IQ.Common.Lookups;
 using Agilent.IQ.QualificationLogic;
 using Agilent.IQ.QualificationLogic.Results;
 using Agilent.IQ.ReferenceFileLoader;
@@ -22,6 +23,8 @@ namespace Agilent.IQ.Tests
                     Ref.FixedFolder(install.Path, Ref.FileEntry("a.dll", null, "0001"))));
                 product.Write("patch1.xml", Ref.File("<PATCH Type=\"mandatorypatch\" Id=\"1\" Descriptor=\"Patch One\"/>", Ref.FixedProduct("Lab Suite", "2.1"),
                     Ref.FixedFolder(install.Path, Ref.FileEntry("a.dll", null, "0002"), Ref.FileEntry("b.dll", null, "0003"))));
+                product.Write("patch1b.xml", Ref.File("<PATCH Type=\"mandatorypatch\" Id=\"1\" Descriptor=\"Patch Copy\"/>", Ref.FixedProduct("Lab Suite", "2.1"), ""));
+                product.Write("patch1c.xml", Ref.File("<PATCH Type=\"mandatorypatch\" Id=\"1\" Descriptor=\"Patch Copy\"/>", Ref.FixedProduct("Lab Suite", "2.1"), ""));
                 product.Write("addon.xml", Ref.File("<PATCH Type=\"addon\" Id=\"41\" Descriptor=\"Extra Module\"/>", Ref.FixedProduct("Lab Suite", "2.1"),
                     Ref.FixedFolder(install.Path, Ref.FileEntry("c.dll", null, "0004"))));
 
@@ -34,7 +37,8 @@ namespace Agilent.IQ.Tests
                 Assert.Equal(new[] { "a.dll", "b.dll", "c.dll" }, destination.Files.Select(f => f.RelativePath).OrderBy(n => n));
                 var checkOnA = (FileValueLookupCheck<ushort>)destination.Files.Single(f => f.RelativePath == "a.dll").FileChecks.Single();
                 Assert.Equal((ushort)2, checkOnA.Expected);
-                Assert.Equal(new[] { "41 Extra Module", "1 Patch One" }, manifest.Patches.Select(p => p.PatchId + " " + p.Name));
+                Assert.Equal(new[] { 41, 1, 2, 3 }, manifest.Patches.Select(p => p.PatchId));
+                Assert.Equal(new[] { "Extra Module", "Patch Copy", "Patch Copy", "Patch One" }, manifest.Patches.Select(p => p.Name).OrderBy(n => n));
             }
         }
 
@@ -92,9 +96,29 @@ namespace Agilent.IQ.Tests
                 var matches = new RegistryCheck(keyName, "Path", @"C:\Lab").Qualify(Run.Status, Run.Worker(), Run.Args());
                 Assert.Equal(QualificationStatus.Pass, matches.Status);
                 Assert.Equal(keyName + @"\Path", matches.KeyPath);
+                Assert.Equal(QualificationStatus.Pass, new RegistryCheck(@"HKLM\" + subKey, "Path").Qualify(Run.Status, Run.Worker(), Run.Args()).Status);
             }
             finally
             {
+                Registry.LocalMachine.DeleteSubKeyTree(subKey, false);
+            }
+        }
+
+        [Fact]
+        public void RegistryLookupReadsShortHiveNamesTheCurrentUserAndDefaultValues()
+        {
+            string subKey = @"SOFTWARE\IQTests\" + Guid.NewGuid().ToString("N");
+            try
+            {
+                using (var key = Registry.CurrentUser.CreateSubKey(subKey)) key.SetValue("", "User Default");
+                using (var key = Registry.LocalMachine.CreateSubKey(subKey)) key.SetValue("Path", @"C:\Lab\IQmpi");
+
+                Assert.Equal("User Default", new RegistryLookup(@"HKCU\" + subKey).GetValue());
+                Assert.Equal(@"C:\Lab", new RegistryLookup(@"HKLM\" + subKey, "Path", 6).GetValue());
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(subKey, false);
                 Registry.LocalMachine.DeleteSubKeyTree(subKey, false);
             }
         }

@@ -50,7 +50,9 @@ namespace Agilent.IQ.Common.Lookups
       public RegistryLookup(string keyName, string valueName, int trimEnd)
       {
          Validate.IsNotNullOrEmpty(keyName, "keyName");
-         Validate.IsNotNullOrEmpty(valueName, "valueName");
+         // A null value name, from the key-only constructor, reads the key's default value.
+         if (valueName != null)
+            Validate.IsNotNullOrEmpty(valueName, "valueName");
          // Zero means no trimming, and negative counts are refused here so GetValue never has to
          // handle them.
          if (trimEnd < 0)

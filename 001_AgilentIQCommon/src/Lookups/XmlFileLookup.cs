@@ -38,9 +38,8 @@ namespace Agilent.IQ.Common.Lookups {
             XmlFileLookup other = obj as XmlFileLookup;
             if (other == null) return false;
 
-            // XPath text compares without case, so expressions that differ only in case count as
-            // equal.
-            return string.Equals(XPath, other.XPath, StringComparison.OrdinalIgnoreCase);
+            // XPath is case-sensitive, so the expressions compare ordinally, as the hash code does.
+            return string.Equals(XPath, other.XPath, StringComparison.Ordinal);
         }
 
         /// <summary>

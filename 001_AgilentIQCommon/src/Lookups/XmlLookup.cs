@@ -45,7 +45,7 @@ namespace Agilent.IQ.Common.Lookups {
         /// Calculates a hash code for this object.
         /// </summary>
         public override int GetHashCode() {
-            return Utility.CalculateHashCode(Lookup, FilePath);
+            return Utility.CalculateHashCode(Lookup, FilePath == null ? null : FilePath.ToUpperInvariant());
         }
 
         /// <summary>

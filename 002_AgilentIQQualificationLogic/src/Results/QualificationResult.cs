@@ -11,12 +11,11 @@ namespace Agilent.IQ.QualificationLogic.Results {
         /// Initializes a new instance of the <see cref="QualificationResult"/> class.
         /// </summary>
         public QualificationResult() {
-            // Date and time are taken from two separate clock reads, so a run started just before
-            // midnight can show the next day's time with the previous date.
-            Date = DateTime.Today.ToLongDateString();
-            Time = DateTime.Now.ToLongTimeString();
-            // add UTC offset to the time
+            // Date, time and UTC offset come from one clock read, so they always agree.
             DateTime local = DateTime.Now;
+            Date = local.ToLongDateString();
+            Time = local.ToLongTimeString();
+            // add UTC offset to the time
             TimeZone currentTimeZone = System.TimeZone.CurrentTimeZone;
             TimeSpan utc = currentTimeZone.GetUtcOffset(local);
             // A negative TimeSpan prints with its own "-" sign, so a "+" is only added for zero or
@@ -59,9 +58,7 @@ namespace Agilent.IQ.QualificationLogic.Results {
             Common.Validate.IsNotNullOrEmpty(userName, "userName");
             Common.Validate.IsNotNullOrEmpty(machineName, "machineName");
             Common.Validate.IsNotNullOrEmpty(baseRefFile, "baseRefFile");
-            // This checks baseRefFile a second time under the name baseProductFolder, so
-            // baseProductFolder itself is never validated and may be null or empty.
-            Common.Validate.IsNotNullOrEmpty(baseRefFile, "baseProductFolder");
+            Common.Validate.IsNotNullOrEmpty(baseProductFolder, "baseProductFolder");
             Common.Validate.IsNotNullOrEmpty(qualificationToolVersion, "qualificationToolVersion");
             Status = status;
 			ProductName = productName;

@@ -23,14 +23,13 @@ namespace Agilent.IQ.UserInterface {
         private void ParseCommandLine(string[] arguments) {
             if (arguments.Length > 0) {
                 foreach (var thisArgument in arguments) {
-                    // The pre-scan matches by substring, so any argument containing "silent", "qt"
-                    // or "quiet", including a product name, forces HTML-only output before the
-                    // option set runs.
-                    if (thisArgument.ToLower().Contains("silent") ||
-                        thisArgument.ToLower().Contains("qt") || thisArgument.ToLower().Contains("quiet")) {
+                    // The pre-scan matches whole switches ("-silent", "/qt", "--quiet"), so a
+                    // product name that holds those letters is left to the option set.
+                    var switchName = thisArgument.TrimStart('-', '/').ToLower();
+                    if (switchName == "silent" || switchName == "qt" || switchName == "quiet") {
                         // A quiet switch sets Silent, not Quiet, here; a plain silent switch
                         // leaves Silent to the option set below.
-                        if (thisArgument.ToLower().Contains("qt") || thisArgument.ToLower().Contains("quiet")) {
+                        if (switchName == "qt" || switchName == "quiet") {
                             Silent = true;
                             OpenReportsAfter = false;
                         }
