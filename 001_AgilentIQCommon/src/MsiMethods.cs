@@ -37,9 +37,9 @@ namespace Agilent.IQ.Common {
                     case NativeMethods.ERROR_SUCCESS:
                         foundProducts.Add(productCode.ToString());
                         break;
-                    // 259 is the Win32 ERROR_NO_MORE_ITEMS code, which ends the enumeration
-                    // normally; a machine with no products yields an empty array.
-                    case 259:
+                    // ERROR_NO_MORE_ITEMS ends the enumeration normally; a machine with no products
+                    // yields an empty array.
+                    case NativeMethods.ERROR_NO_MORE_ITEMS:
                         return foundProducts.ToArray();
                     default:
                         // Any code other than success or end of list stops the enumeration and
@@ -47,7 +47,7 @@ namespace Agilent.IQ.Common {
                         throw new Win32Exception(retVal);
                 }
             }
-            while (retVal != 259);
+            while (retVal != NativeMethods.ERROR_NO_MORE_ITEMS);
 
             return foundProducts.ToArray();
         }

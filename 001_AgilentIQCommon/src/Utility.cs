@@ -34,8 +34,8 @@ namespace Agilent.IQ.Common {
         const int FIRST_PATCH_ID_END = 40;
         const int SECOND_PATCH_ID_START = 1001;
         const int SECOND_PATCH_ID_END = 10000;
-        const int FIRST_ADDON_ID_START = 100;
-        const int FIRST_ADDON_ID_END = 41;
+        const int FIRST_ADDON_ID_START = 41;
+        const int FIRST_ADDON_ID_END = 100;
         const int SECOND_ADDON_ID_START = 10001;
         const int SECOND_ADDON_ID_END = 100000;
         #endregion
@@ -134,20 +134,20 @@ namespace Agilent.IQ.Common {
             string returnString;
             uint size;
 
-            StringBuilder Buffer = new StringBuilder(32);
+            StringBuilder buffer = new StringBuilder(32);
 
             while (true) {
                 // A null default makes a missing key come back as an empty string. The returned
                 // size excludes the terminator and equals capacity minus one when the value is cut
                 // off, so that size counts as too small. With capacity 32, a 31-character value
                 // doubles the buffer to 64 and is read again.
-                size = NativeMethods.GetPrivateProfileString(section, keyName, null, Buffer, Buffer.Capacity, fileName);
-                if (size >= (Buffer.Capacity - 1)) {
+                size = NativeMethods.GetPrivateProfileString(section, keyName, null, buffer, buffer.Capacity, fileName);
+                if (size >= (buffer.Capacity - 1)) {
                     // the buffer was too small
-                    Buffer.EnsureCapacity(Buffer.Capacity * 2);
+                    buffer.EnsureCapacity(buffer.Capacity * 2);
                 }
                 else {
-                    returnString = Buffer.ToString();
+                    returnString = buffer.ToString();
                     break;
                 }
             }
@@ -283,8 +283,8 @@ namespace Agilent.IQ.Common {
         /// <summary>
         /// Gets a registry key.
         /// </summary>
-        public static RegistryKey Open64Or32bitRegistryKey(string KeyName) {
-            RegistryKey hive = GetHiveForRegistryKey(KeyName);
+        public static RegistryKey Open64Or32bitRegistryKey(string keyName) {
+            RegistryKey hive = GetHiveForRegistryKey(keyName);
             if (hive == null) return null;
 
             RegistryKey key = hive;
@@ -300,7 +300,7 @@ namespace Agilent.IQ.Common {
             }
             // The subkey is everything after the first backslash; a name with no backslash has
             // IndexOf return -1, so the whole name is used.
-            String strKey = KeyName.Substring(KeyName.IndexOf('\\') + 1);
+            String strKey = keyName.Substring(keyName.IndexOf('\\') + 1);
             result = key.OpenSubKey(strKey);
 
             // If not found in 64 bits, we try in 32 bits
@@ -397,7 +397,7 @@ namespace Agilent.IQ.Common {
             // The serializer is created once and reused, because building one for a type is
             // costly.
             if (REF_FILE_SERIALIZER == null) {
-                REF_FILE_SERIALIZER = new XmlSerializer(typeof(Agilent.IQ.DataTypes.ReferenceFileContents));
+                REF_FILE_SERIALIZER = new XmlSerializer(typeof(ReferenceFileContents));
             }
 
             using (FileStream fs = File.OpenRead(path)) {
@@ -425,8 +425,7 @@ namespace Agilent.IQ.Common {
 
                         try {
                             // convert the found checksum into a value and assign to the reference file object
-                            ushort chksm = Convert.ToUInt16(commentElements[1].Trim(), 16);
-                            retVal.Checksum = chksm;
+                            retVal.Checksum = Convert.ToUInt16(commentElements[1].Trim(), 16);
 
                             return retVal;
                         }
@@ -473,9 +472,7 @@ namespace Agilent.IQ.Common {
 
                     // Exporting DllGetClassObject is what marks a DLL as an in-process COM server.
                     UIntPtr procAddress = NativeMethods.GetProcAddress(pDll, "DllGetClassObject");
-                    bool returnVal = (procAddress != UIntPtr.Zero);
-
-                    return returnVal;
+                    return procAddress != UIntPtr.Zero;
                 }
                 finally {
                     // FreeLibrary runs on every path, including when the load returned zero.
@@ -544,7 +541,7 @@ namespace Agilent.IQ.Common {
                 // check and see if the IF registration was done
                 string ifRegistration = Path.ChangeExtension(filePath, ".tlb");
                 if (File.Exists(ifRegistration)) {
-                    return IsComRegistered(Path.ChangeExtension(filePath, ".tlb"));
+                    return IsComRegistered(ifRegistration);
                 }
             }
             return false;
@@ -672,19 +669,19 @@ namespace Agilent.IQ.Common {
         public static int ComparePatchId(int first, int second) {
             // Accepted inputs are 1 to 100 and 1001 to 100000, both ends inclusive; anything else
             // throws before comparing.
-            if (!InRange(first, FIRST_PATCH_ID_START, FIRST_ADDON_ID_START) && !InRange(first, SECOND_PATCH_ID_START, SECOND_ADDON_ID_END)) throw new ArgumentOutOfRangeException("first", "not in expected patch id range");
-            if (!InRange(second, FIRST_PATCH_ID_START, FIRST_ADDON_ID_START) && !InRange(second, SECOND_PATCH_ID_START, SECOND_ADDON_ID_END)) throw new ArgumentOutOfRangeException("second", "not in expected patch id range");
+            if (!InRange(first, FIRST_PATCH_ID_START, FIRST_ADDON_ID_END) && !InRange(first, SECOND_PATCH_ID_START, SECOND_ADDON_ID_END)) throw new ArgumentOutOfRangeException("first", "not in expected patch id range");
+            if (!InRange(second, FIRST_PATCH_ID_START, FIRST_ADDON_ID_END) && !InRange(second, SECOND_PATCH_ID_START, SECOND_ADDON_ID_END)) throw new ArgumentOutOfRangeException("second", "not in expected patch id range");
 
             // Values from 41 to 100 compare in reverse order among themselves and rank below every
             // other accepted value. For example, (50, 60) gives a positive result, (50, 5) gives
             // -1 and (5, 50) gives 1.
-            if (InRange(first, FIRST_ADDON_ID_END, FIRST_ADDON_ID_START)) {
-                if (InRange(second, FIRST_ADDON_ID_END, FIRST_ADDON_ID_START))
+            if (InRange(first, FIRST_ADDON_ID_START, FIRST_ADDON_ID_END)) {
+                if (InRange(second, FIRST_ADDON_ID_START, FIRST_ADDON_ID_END))
                     return -1 * first.CompareTo(second);        // reverse the sort
 
                 return -1;                              // and all long-range patch numbers are still lower
             }
-            else if (InRange(second, FIRST_ADDON_ID_END, FIRST_ADDON_ID_START)) {
+            else if (InRange(second, FIRST_ADDON_ID_START, FIRST_ADDON_ID_END)) {
                 return 1;
             }
 

@@ -14,7 +14,7 @@ namespace Agilent.IQ.Common.Lookups
       /// </summary>
       /// <param name="variableName">The name of environment variable containing the path.</param>
       public EnvironmentVariableLookup(string variableName)
-         : this(variableName, (string)null)
+         : this(variableName, null)
       {
       }
 

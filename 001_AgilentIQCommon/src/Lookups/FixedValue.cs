@@ -16,7 +16,7 @@ namespace Agilent.IQ.Common.Lookups
     
     	public sealed override string ToString()
     	{
-    		return (object)Value != null ? Value.ToString() : "(null)";
+    		return Value != null ? Value.ToString() : "(null)";
     	}
     
     	public sealed override bool Equals(object obj)
@@ -27,9 +27,9 @@ namespace Agilent.IQ.Common.Lookups
     			return false;
     		}
     
-    		if ((object)Value == null)
+    		if (Value == null)
     		{
-    			return (object)other.Value == null;
+    			return other.Value == null;
     		}
     
     		return Value.Equals(other.Value);

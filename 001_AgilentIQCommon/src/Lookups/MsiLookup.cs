@@ -40,7 +40,7 @@ namespace Agilent.IQ.Common.Lookups
     
     	public override string ToString()
     	{
-    		return string.Format("{0} - {1}", ProductCode as object, Property as object);
+    		return string.Format("{0} - {1}", ProductCode, Property);
     	}
     }
 }

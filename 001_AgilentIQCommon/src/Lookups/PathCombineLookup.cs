@@ -14,7 +14,7 @@ namespace Agilent.IQ.Common.Lookups
     		}
     
     		RootLookup = lookup;
-    		RelativePath = relative == null ? string.Empty : relative;
+    		RelativePath = relative;
     	}
     
     	public IValueLookup<string> RootLookup { get;  private set; }

@@ -16,7 +16,7 @@ namespace Agilent.IQ.Common.Lookups
       /// This must not be null or empty, and must be a valid key, e.g.
       /// HKEY_LOCAL_MACHINE\Software\Agilent, to obtain a value from.</param>
       public RegistryLookup(string keyName)
-         : this(keyName, (string)null)
+         : this(keyName, null)
       {
       }
 
@@ -75,9 +75,7 @@ namespace Agilent.IQ.Common.Lookups
       /// </returns>
       public string GetValue()
       {
-         object rawValue = null;
-
-         rawValue = Utility.Get64BitOr32BitRegistryValue(this.KeyName, this.ValueName);
+         object rawValue = Utility.Get64BitOr32BitRegistryValue(this.KeyName, this.ValueName);
          // A missing value is passed back as null, and no trimming is attempted.
          if (rawValue == null)
             return null;

@@ -38,7 +38,7 @@ namespace Agilent.IQ.Common.Lookups {
 
             // File paths compare without case, matching the Windows file system; XPath equality is
             // delegated to XmlFileLookup.
-            return (string.Equals(FilePath, other.FilePath, StringComparison.OrdinalIgnoreCase) && Lookup.Equals((object)other.Lookup));
+            return (string.Equals(FilePath, other.FilePath, StringComparison.OrdinalIgnoreCase) && Lookup.Equals(other.Lookup));
         }
 
         /// <summary>
