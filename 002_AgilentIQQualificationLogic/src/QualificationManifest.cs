@@ -69,33 +69,24 @@ namespace Agilent.IQ.QualificationLogic
 
             bool regChecksFound = false;
 
-            string StatusString = "Qualifying files...";
-            string StatusString2 = "...";
-            statusReport(StatusReportContext.Manifest, StatusReportSeverity.Info, false, 0, 0, 0, StatusString, StatusString2);
+            string statusText = "Qualifying files...";
+            string statusDetail = "...";
+            statusReport(StatusReportContext.Manifest, StatusReportSeverity.Info, false, 0, 0, 0, statusText, statusDetail);
 
-            Console.WriteLine(StatusString);
+            Console.WriteLine(statusText);
 
             var fileDestinationResults = new List<QualifiedDestinationResult>();
             foreach (var destination in FileDestinations)
             {
-                try
+                var result = destination.Qualify(statusReport, qualifyWorker, e);
+                if (qualifyWorker.CancellationPending)
                 {
-                    var result = destination.Qualify(statusReport, qualifyWorker, e);
-                    if (qualifyWorker.CancellationPending)
-                    {
-                        e.Cancel = true;
-                        break;
-                    }
-                    fileDestinationResults.Add(result);
-                    overallStatus = overallStatus.Combine(result.Status);
+                    e.Cancel = true;
+                    break;
                 }
-                catch
-                {
-                    throw;
-                }
+                fileDestinationResults.Add(result);
+                overallStatus = overallStatus.Combine(result.Status);
             }
-
-            comChecksFound = false;
 
             /***if com check description is in the results list then flag comChecksFound.***/
             foreach (QualifiedDestinationResult destinationResult in fileDestinationResults)
@@ -120,11 +111,11 @@ namespace Agilent.IQ.QualificationLogic
                 if (!qualifyWorker.CancellationPending)
                 {
 
-                    StatusString = "Qualifying Registry Entries...";
-                    StatusString2 = "...";
-                    statusReport(StatusReportContext.Manifest, StatusReportSeverity.Info, false, 0, 0, 0, StatusString, StatusString2);
-                    statusReport.Invoke(StatusReportContext.None, StatusReportSeverity.Info, true, 1, 1, GeneralChecks.Count(), StatusString, StatusString2);
-                    System.Console.WriteLine(StatusString);
+                    statusText = "Qualifying Registry Entries...";
+                    statusDetail = "...";
+                    statusReport(StatusReportContext.Manifest, StatusReportSeverity.Info, false, 0, 0, 0, statusText, statusDetail);
+                    statusReport(StatusReportContext.None, StatusReportSeverity.Info, true, 1, 1, GeneralChecks.Count(), statusText, statusDetail);
+                    Console.WriteLine(statusText);
                 }
             }
 
@@ -136,13 +127,11 @@ namespace Agilent.IQ.QualificationLogic
                     e.Cancel = true;
                     break;
                 }
-                statusReport(StatusReportContext.None, StatusReportSeverity.Info, false, 0, 1, 0, StatusString, StatusString2);
+                statusReport(StatusReportContext.None, StatusReportSeverity.Info, false, 0, 1, 0, statusText, statusDetail);
                 var result = check.Qualify(statusReport, qualifyWorker, e);
                 generalCheckResults.Add(result);
                 overallStatus = overallStatus.Combine(result.Status);
             }
-
-            regChecksFound = false;
 
             foreach (var check in GeneralChecks)
             {
@@ -167,7 +156,7 @@ namespace Agilent.IQ.QualificationLogic
             string refPlusVersion = "B.XX.XX.XXX";
 
             /***use registry open which will translate 32 bit to 64 bit locations if needed***/
-            var baseRegKey = Agilent.IQ.Common.Utility.Open64Or32bitRegistryKey(Registry.LocalMachine.ToString() + @"\" + @"SOFTWARE\Agilent Technologies\IQTool\");
+            var baseRegKey = Utility.Open64Or32bitRegistryKey(Registry.LocalMachine.ToString() + @"\SOFTWARE\Agilent Technologies\IQTool\");
 
             if (baseRegKey != null)
             {
@@ -182,7 +171,7 @@ namespace Agilent.IQ.QualificationLogic
             }
 
 
-            var result2 = new QualificationResult(overallStatus,
+            var qualificationResult = new QualificationResult(overallStatus,
                 ProductNameLookup.GetValue(), VersionLookup.GetValue(), installType, 
                 System.Environment.UserName, System.Environment.MachineName, RefFileName, BaseProductFolder, refPlusVersion, comChecksFound, regChecksFound);
 
@@ -190,31 +179,31 @@ namespace Agilent.IQ.QualificationLogic
             if (qualifyWorker.CancellationPending)
             {
                 e.Cancel = true;
-                result2.Status = QualificationStatus.Aborted;
-                return result2;
+                qualificationResult.Status = QualificationStatus.Aborted;
+                return qualificationResult;
             }
 
-            foreach (var result in fileDestinationResults) result2.Destinations.Add(result);
-            foreach (RegistryCheckResult result in generalCheckResults) result2.GeneralChecks.Add(result);
-            foreach (var result in featureResults) result2.Features.Add(result);
+            foreach (var result in fileDestinationResults) qualificationResult.Destinations.Add(result);
+            foreach (RegistryCheckResult result in generalCheckResults) qualificationResult.GeneralChecks.Add(result);
+            foreach (var result in featureResults) qualificationResult.Features.Add(result);
 
             foreach (var patch in Patches)
             {
                 var patchResult = new QualifiedPatchResult();
                 patchResult.PatchId = patch.PatchId;
                 patchResult.Name = patch.Name;
-                result2.Patches.Add(patchResult);
+                qualificationResult.Patches.Add(patchResult);
             }
 
             if (qualifyWorker.CancellationPending)
             {
                 e.Cancel = true;
-                result2.Destinations = null;
-                result2.GeneralChecks = null;
-                result2.Patches = null;
-                return result2;
+                qualificationResult.Destinations = null;
+                qualificationResult.GeneralChecks = null;
+                qualificationResult.Patches = null;
+                return qualificationResult;
             } 
-            else return result2;
+            else return qualificationResult;
         }
 
         IQualificationResult IQualifiable.Qualify(LogStatusReport statusReport, BackgroundWorker qualifyWorker, DoWorkEventArgs e)

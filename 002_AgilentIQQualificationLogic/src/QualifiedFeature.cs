@@ -65,7 +65,7 @@ namespace Agilent.IQ.QualificationLogic
             // returns any other result type throws an InvalidCastException here.
             foreach (RegistryCheckResult result in generalCheckResults)
             {
-                featureResult.GeneralChecks.Add((GeneralCheckResult)result);
+                featureResult.GeneralChecks.Add(result);
             }
 
             return featureResult;
@@ -73,8 +73,8 @@ namespace Agilent.IQ.QualificationLogic
 
         #region IQualifiable Members
 
-        IQualificationResult IQualifiable.Qualify(LogStatusReport statusMessage, BackgroundWorker qualifyWorker, DoWorkEventArgs e) {
-            return this.Qualify(statusMessage, qualifyWorker, e);
+        IQualificationResult IQualifiable.Qualify(LogStatusReport statusReport, BackgroundWorker qualifyWorker, DoWorkEventArgs e) {
+            return this.Qualify(statusReport, qualifyWorker, e);
         }
 
         #endregion

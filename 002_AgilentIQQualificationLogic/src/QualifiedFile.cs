@@ -53,11 +53,11 @@ namespace Agilent.IQ.QualificationLogic {
 			if(this.Destination.DestinationType == QualifiedDestinationType.SYS)
 			{
 				// file redirection issues
-				if (Environment.Is64BitOperatingSystem && (Environment.Is64BitProcess == false) )
+				if (Environment.Is64BitOperatingSystem && !Environment.Is64BitProcess)
 				{
 					// A 32-bit process on a 64-bit OS is redirected away from the native system
 					// folder, so the first test runs with redirection turned off.
-					bool wow64FilRedirDisabledFlag = Agilent.IQ.Common.NativeMethods.Wow64DisableWow64FsRedirection(ref oldValue);
+					NativeMethods.Wow64DisableWow64FsRedirection(ref oldValue);
 
 					// ok to enumerate directory
 					if (File.Exists(fullPath))
@@ -69,7 +69,7 @@ namespace Agilent.IQ.QualificationLogic {
 					else
 					{
 						// restore to enumerate to check in the common directory
-						wow64FilRedirDisabledFlag = Common.NativeMethods.Wow64RevertWow64FsRedirection(ref oldValue);
+						NativeMethods.Wow64RevertWow64FsRedirection(ref oldValue);
 						// Second test with redirection restored, so a file found only in the
 						// redirected 32-bit location still counts as present.
 						if(  ! File.Exists(fullPath) )
@@ -107,7 +107,7 @@ namespace Agilent.IQ.QualificationLogic {
                     status = status.Combine(checkResults.Status);
                 }
             } finally {
-                if (revertAfterChecks) Common.NativeMethods.Wow64RevertWow64FsRedirection(ref oldValue);
+                if (revertAfterChecks) NativeMethods.Wow64RevertWow64FsRedirection(ref oldValue);
             }
             //strange thing - for version check we want the version plus the file checks pass fail.
             QualifiedFileResults results = new QualifiedFileResults(fullPath, status);
@@ -118,10 +118,10 @@ namespace Agilent.IQ.QualificationLogic {
                 // stops the reasons and version fields being filled in.
                 if (fileCheck.Description == Strings.FileVersionCheckDescription) {
                     // A version check result is assumed to be a FileLookupCheckResult; any other
-                    // type leaves es null and throws on the next line.
-                    var es = fileCheck as FileLookupCheckResult;
-                    results.ExpectedVersion = es.Expected;
-                    results.ActualVersion = es.Actual;
+                    // type leaves versionResult null and throws on the next line.
+                    var versionResult = fileCheck as FileLookupCheckResult;
+                    results.ExpectedVersion = versionResult.Expected;
+                    results.ActualVersion = versionResult.Actual;
                     if (fileCheck.Status == QualificationStatus.Fail) {
                         if (!string.IsNullOrEmpty(results.Reason))
                         {

@@ -86,18 +86,11 @@ namespace Agilent.IQ.QualificationLogic
             var overallStatus = QualificationStatus.Pass;
             List<QualificationResult> results = new List<QualificationResult>();
 
-            try
+            foreach (var manifest in manifests)
             {
-                foreach (var manifest in manifests)
-                {
-                    var manResult = manifest.Qualify(statusReport, qualifyWorker, e);
-                    overallStatus = overallStatus.Combine(manResult.Status);
-                    results.Add(manResult);
-                }
-            }
-            catch(Exception)
-            {
-                throw;
+                var manifestResult = manifest.Qualify(statusReport, qualifyWorker, e);
+                overallStatus = overallStatus.Combine(manifestResult.Status);
+                results.Add(manifestResult);
             }
 
             var suiteResult = new QualifiedSuiteResult { Name = Name, Status = overallStatus };

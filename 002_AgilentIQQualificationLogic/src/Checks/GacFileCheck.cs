@@ -33,9 +33,9 @@ namespace Agilent.IQ.QualificationLogic.Checks
             string gacRoot2;
             // Yields null if the key or value is absent, and Directory.Exists then returns false,
             // so the else branch covers that case.
-            string gacCache = Microsoft.Win32.Registry.GetValue(GAC_REGISTRY_KEY, GAC_REGISTRY_VALUE, null) as string;
+            string gacCache = Registry.GetValue(GAC_REGISTRY_KEY, GAC_REGISTRY_VALUE, null) as string;
 
-            if (System.IO.Directory.Exists(gacCache))
+            if (Directory.Exists(gacCache))
             {
                 // When the cache location is set, both roots point at the file under it, so one
                 // File.Exists test is simply repeated.
@@ -46,7 +46,7 @@ namespace Agilent.IQ.QualificationLogic.Checks
             {
                 // Falls back to the two standard GAC folders under SystemRoot, assembly and
                 // Microsoft.NET\\assembly, so both older and newer runtimes' caches are searched.
-                string systemRoot = System.Environment.GetEnvironmentVariable("SystemRoot");
+                string systemRoot = Environment.GetEnvironmentVariable("SystemRoot");
                 gacRoot1 = Path.Combine(Path.Combine(systemRoot, "assembly"), FileName);
                 gacRoot2 = Path.Combine(Path.Combine(systemRoot, "Microsoft.NET\\assembly"), FileName);
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using Agilent.IQ.Common;
-using Agilent.IQ.QualificationLogic.Results;
 
 namespace Agilent.IQ.QualificationLogic.Results
 {

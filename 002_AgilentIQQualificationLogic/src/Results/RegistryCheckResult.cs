@@ -1,7 +1,6 @@
 using System;
 
 using Agilent.IQ.Common;
-using Agilent.IQ.QualificationLogic.Results;
 
 
 namespace Agilent.IQ.QualificationLogic.Results
@@ -24,7 +23,7 @@ namespace Agilent.IQ.QualificationLogic.Results
 		}
 
 		public RegistryCheckResult(String regPath, String regValueName,
-				String regValueData, QualificationStatus status, String expected)
+				String regValueData, QualificationStatus status, String explanation)
 		{
 				// An empty key path would leave KeyPath without meaning, so it is rejected first.
 				Validate.IsNotNullOrEmpty(regPath, "regPath");
@@ -42,8 +41,8 @@ namespace Agilent.IQ.QualificationLogic.Results
 				this.ValueName = regValueName;
 				this.ValueData = regValueData;
 				this.Status = status;
-				// The expected text is stored as the explanation shown to the user.
-				this.Explanation = expected;
+				// The explanation is the text shown to the user.
+				this.Explanation = explanation;
 		}		
 		
 		public override QualificationStatus Status { get; set; }		

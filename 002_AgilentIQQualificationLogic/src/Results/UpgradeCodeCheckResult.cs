@@ -1,6 +1,3 @@
-using Agilent.IQ.QualificationLogic.Results;
-
-
 namespace Agilent.IQ.QualificationLogic.Results
 {
     /// <summary>

@@ -2,8 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Xml.Serialization;
 
-using Agilent.IQ.QualificationLogic.Results;
-
 
 namespace Agilent.IQ.QualificationLogic.Results
 {
@@ -52,7 +50,7 @@ namespace Agilent.IQ.QualificationLogic.Results
     /// </summary>
 	[Serializable]
 	[XmlRoot("QualifiedSuiteResultCollection")]
-	public  class QualifiedSuiteResultCollection : System.Collections.ObjectModel.Collection<QualifiedSuiteResult>
+	public  class QualifiedSuiteResultCollection : Collection<QualifiedSuiteResult>
 	{
 			/// <summary>
 			/// XmlSerializer needs a public parameterless constructor to rebuild the collection
