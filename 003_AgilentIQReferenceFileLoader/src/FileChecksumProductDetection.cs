@@ -34,30 +34,28 @@ namespace Agilent.IQ.ReferenceFileLoader
 		/// <returns></returns>
 		public bool ProductIsInstalled()
 		{
-			bool bRet = false;
-			string strFilePath;
-
-			strFilePath = PathLookup.GetValue();
+			bool installed = false;
+			string filePath = PathLookup.GetValue();
 
 			// Only a present file with a matching checksum counts as installed; a missing file
 			// returns false regardless of the expected presence.
-			if (File.Exists(strFilePath))
+			if (File.Exists(filePath))
 			{
-				// The path is looked up a second time here rather than reusing strFilePath, so a
+				// The path is looked up a second time here rather than reusing filePath, so a
 				// lookup that can change between calls may checksum a different file than was
 				// tested.
 				ushort fileChecksum = Utility.CalcOldChecksum(PathLookup.GetValue());
 				// The stored checksum is parsed as base-16, so "1A2F" becomes 6703; a value above
 				// FFFF or with non-hex characters throws here instead of returning false.
-				ushort FileChecksumFromRefFile = Convert.ToUInt16(FileChecksum, 16);
+				ushort checksumFromRefFile = Convert.ToUInt16(FileChecksum, 16);
 
-				if (fileChecksum == FileChecksumFromRefFile)
+				if (fileChecksum == checksumFromRefFile)
 				{
-					bRet = true;
+					installed = true;
 				}
 			}
 
-			return bRet;
+			return installed;
 		}
 
 		/// <summary>

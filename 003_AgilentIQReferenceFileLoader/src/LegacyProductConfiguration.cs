@@ -66,7 +66,7 @@ namespace Agilent.IQ.ReferenceFileLoader
         private const string INI_REGISTRY_STRINGVALUE = "StringValue";
 
         private const string INI_REGISTRY_FILE_STRINGNAME = "Type";
-        private const string INI_REGISTRY__FILE_STRINGVALUE = "TypeValue";
+        private const string INI_REGISTRY_FILE_STRINGVALUE = "TypeValue";
 
 
         // Key names for the PathReg and keys
@@ -81,15 +81,13 @@ namespace Agilent.IQ.ReferenceFileLoader
         private readonly List<ProductSearch> _installTypes = new List<ProductSearch>(); // The legacy Type#, SourceType# sections
         private readonly List<PatchKeyInfo> _patchKeys = new List<PatchKeyInfo>(); // The legacy "PathReg" sections, built from information obtained from DValueRW
 
-        private SortedDictionary<int, ManifestPatchInfo> pathInfoDictionary = new SortedDictionary<int, ManifestPatchInfo>();
+        private SortedDictionary<int, ManifestPatchInfo> patchInfoDictionary = new SortedDictionary<int, ManifestPatchInfo>();
 
         private SortedDictionary<int, ManifestPatchInfo> addonInfoDictionary = new SortedDictionary<int, ManifestPatchInfo>();
 
         private Dictionary<string, QualifiedDestination> fileDestinationDictionary = new Dictionary<string, QualifiedDestination>();
 
         private static readonly TraceSource TRACE = new TraceSource("IniConfigReader");
-
-        // -----------------------------------------------------------     // -----------------------------------------------------------     // -----------------------------------------------------------
 
         /// <summary>
         /// Initializes a new instance of the <see cref="LegacyProductConfiguration"/> class.
@@ -116,8 +114,6 @@ namespace Agilent.IQ.ReferenceFileLoader
                 throw;
             }
         }
-
-        // -----------------------------------------------------------     // -----------------------------------------------------------     // -----------------------------------------------------------
 
         /// <summary>
         /// Gets the <see cref="QualificationManifest"/> built from this configuration.
@@ -191,20 +187,20 @@ namespace Agilent.IQ.ReferenceFileLoader
 
                 // A later call on this configuration starts from empty dictionaries again.
                 fileDestinationDictionary.Clear();
-                pathInfoDictionary.Clear();
+                patchInfoDictionary.Clear();
                 addonInfoDictionary.Clear();
                 QualificationManifest manifest = ReferenceFileReader.FromReferenceFile(rfContents,fileDestinationDictionary);
                 manifest.RefFileName = Path.GetFileName(referenceFile);
 
                 string folderName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-                string manipath = null;
+                string productFolder = null;
                 if (string.IsNullOrEmpty(sfvInstallFolder))
-                    manipath = @"..\IQProducts\" + ProductName + @"\";
+                    productFolder = @"..\IQProducts\" + ProductName + @"\";
                 else
-                    manipath = sfvInstallFolder+@"\IQProducts\" + ProductName + @"\";
+                    productFolder = sfvInstallFolder+@"\IQProducts\" + ProductName + @"\";
                 // The relative form is resolved against the executing assembly's folder. If
                 // sfvInstallFolder is rooted, Path.Combine keeps only that path.
-                manifest.BaseProductFolder =  Path.GetFullPath(Path.Combine(folderName, manipath));
+                manifest.BaseProductFolder =  Path.GetFullPath(Path.Combine(folderName, productFolder));
 
                 // Patches are applied before the product name lookup is set, so Update calls
                 // cannot be affected by it.
@@ -226,15 +222,15 @@ namespace Agilent.IQ.ReferenceFileLoader
             // Apply the patches
             ReferenceFileContents baseRefFile = Utility.LoadReferenceFile(baseRefFilePath);
             PatchInfo baseRefFilePatchInfo = baseRefFile.PatchIdInfo;
-            IProductSearchItem search1;
+            IProductSearchItem patchesKeySearch;
             // Keeps everything after the first backslash, so "HKEY_LOCAL_MACHINE\Software\X"
             // becomes "Software\X", which is then opened under Registry.LocalMachine. With no
             // backslash, IndexOf gives -1 and the whole name is kept.
-            string pathKey1 = baseRefFilePatchInfo.PatchKeyName.Substring(baseRefFilePatchInfo.PatchKeyName.IndexOf(@"\") + 1);
-            search1 = new RegistryKeyPresenceProductDetection(Registry.LocalMachine, pathKey1);
+            string patchesKeyPath = baseRefFilePatchInfo.PatchKeyName.Substring(baseRefFilePatchInfo.PatchKeyName.IndexOf(@"\") + 1);
+            patchesKeySearch = new RegistryKeyPresenceProductDetection(Registry.LocalMachine, patchesKeyPath);
             int i = 1;
 
-            if (search1.ProductIsInstalled())
+            if (patchesKeySearch.ProductIsInstalled())
             {
                 RegistryLookup rLook = null;
                 string addonKey = null;
@@ -248,17 +244,17 @@ namespace Agilent.IQ.ReferenceFileLoader
                     if (i < 10)
                     {
                         addonKey = baseRefFilePatchInfo.PatchValueName + "0" + i;
-                        rLook = new RegistryLookup(@"HKEY_LOCAL_MACHINE\" + pathKey1, addonKey);
+                        rLook = new RegistryLookup(@"HKEY_LOCAL_MACHINE\" + patchesKeyPath, addonKey);
                     }
                     else
                     {
                         addonKey = baseRefFilePatchInfo.PatchValueName + i;
-                        rLook = new RegistryLookup(@"HKEY_LOCAL_MACHINE\" + pathKey1, addonKey);
+                        rLook = new RegistryLookup(@"HKEY_LOCAL_MACHINE\" + patchesKeyPath, addonKey);
                     }
                     // A key probed by an earlier call is already in the list.
-                    if (rLook.GetValue() != null && !_patchKeys.Exists(key => key.PatchNameNode == pathKey1 && key.PatchNameValueName == addonKey))
+                    if (rLook.GetValue() != null && !_patchKeys.Exists(key => key.PatchNameNode == patchesKeyPath && key.PatchNameValueName == addonKey))
                     {
-                        PatchKeyInfo patchKeyInfo = new PatchKeyInfo(search1, pathKey1,
+                        PatchKeyInfo patchKeyInfo = new PatchKeyInfo(patchesKeySearch, patchesKeyPath,
                             addonKey, rLook.GetValue(), baseRefFilePatchInfo.PatchesKeyName.Substring(baseRefFilePatchInfo.PatchesKeyName.IndexOf(@"\") + 1),
                             baseRefFilePatchInfo.PatchesValueName, i);
                         _patchKeys.Add(patchKeyInfo);
@@ -289,7 +285,7 @@ namespace Agilent.IQ.ReferenceFileLoader
                     else if (patchKeyInfo.PatchKeyBitPosition >= 1 && patchKeyInfo.PatchKeyBitPosition <= 40)
                     {
                         //Patches
-                        pathInfoDictionary.Add(patchKeyInfo.PatchKeyBitPosition, new ManifestPatchInfo(patchKeyInfo.PatchNameValue,"",patchKeyInfo.PatchKeyBitPosition));
+                        patchInfoDictionary.Add(patchKeyInfo.PatchKeyBitPosition, new ManifestPatchInfo(patchKeyInfo.PatchNameValue,"",patchKeyInfo.PatchKeyBitPosition));
                     }
                 }
             }
@@ -350,7 +346,7 @@ namespace Agilent.IQ.ReferenceFileLoader
                 baseManifest.AddPatches(patchFileInfo);
             }
 
-            foreach (ManifestPatchInfo patchInfo in pathInfoDictionary.Values)
+            foreach (ManifestPatchInfo patchInfo in patchInfoDictionary.Values)
             {
                 baseManifest.AddPatches(patchInfo);
             }
@@ -359,8 +355,6 @@ namespace Agilent.IQ.ReferenceFileLoader
         
 
 
-
-        // -----------------------------------------------------------     // -----------------------------------------------------------     // -----------------------------------------------------------
 
         private void ReadConfiguration()
         {
@@ -655,9 +649,9 @@ namespace Agilent.IQ.ReferenceFileLoader
                 }
                 // ExpandPath returns null when a <product> or <windir> file does not exist. The
                 // lookup is then null, and so is ProductPath.
-                string temp = ExpandPath(source);
-                if (temp != null)
-                    return new IniLookup(ExpandPath(source), sectionName, valueName);
+                string iniPath = ExpandPath(source);
+                if (iniPath != null)
+                    return new IniLookup(iniPath, sectionName, valueName);
                 return null;
             }
             else
@@ -731,7 +725,7 @@ namespace Agilent.IQ.ReferenceFileLoader
             {
                 pathKey = Utility.GetIniValue(FileName, INI_REGISTRY_SECTION, INI_REGISTRY_PATHREG + n);
                 stringName = Utility.GetIniValue(FileName, INI_REGISTRY_SECTION, INI_REGISTRY_TYPE + n);
-                stringValue = Utility.GetIniValue(FileName, INI_REGISTRY_SECTION, INI_REGISTRY__FILE_STRINGVALUE + n);
+                stringValue = Utility.GetIniValue(FileName, INI_REGISTRY_SECTION, INI_REGISTRY_FILE_STRINGVALUE + n);
 
                 if (string.IsNullOrEmpty(sourceType) || string.IsNullOrEmpty(pathKey))
                 {
@@ -853,8 +847,6 @@ namespace Agilent.IQ.ReferenceFileLoader
             return new PatchKeyInfo(search, patchKey1, string1, value1, pathregKey1, keyName1,bitPos);
         }
 
-        // -----------------------------------------------------------     // -----------------------------------------------------------     // -----------------------------------------------------------
-
         
 
         private FormatException CreateFormatException(string sectionName, string valueName, string message)
@@ -908,8 +900,6 @@ namespace Agilent.IQ.ReferenceFileLoader
             return path;
         }
 
-        // -----------------------------------------------------------     // -----------------------------------------------------------     // -----------------------------------------------------------
-
         private static bool TryConvertYesNo(string text, out bool value)
         {
             if (string.Equals(text, "yes", StringComparison.OrdinalIgnoreCase))
@@ -946,8 +936,6 @@ namespace Agilent.IQ.ReferenceFileLoader
             return path.TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
         }
 
-        // -----------------------------------------------------------     // -----------------------------------------------------------     // -----------------------------------------------------------
-
         /// <summary>
         /// Returns a <see cref="string"/> that represents the current <see cref="object"/>.
         /// </summary>
@@ -958,8 +946,6 @@ namespace Agilent.IQ.ReferenceFileLoader
         {
             return ProductName;
         }
-
-        // -----------------------------------------------------------     // -----------------------------------------------------------     // -----------------------------------------------------------
 
         #region Tracing
 
@@ -979,8 +965,6 @@ namespace Agilent.IQ.ReferenceFileLoader
         }
 
         #endregion
-
-        // -----------------------------------------------------------     // -----------------------------------------------------------     // -----------------------------------------------------------
 
         public string ProductName { get; private set; }
         public string FileName { get; private set; }

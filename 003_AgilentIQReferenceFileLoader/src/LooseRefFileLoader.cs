@@ -31,7 +31,7 @@ namespace Agilent.IQ.ReferenceFileLoader
         [SuppressMessage("Microsoft.Design", "CA1024:UsePropertiesWhereAppropriate", Justification = "Non-trivial method, not suitable as a property")]
         public QualificationManifest GetManifest()
         {
-            var refFile = null as ReferenceFileContents;
+            ReferenceFileContents refFile = null;
             // SortedDictionary keys are the numeric patch or add-on ids, so later passes can walk
             // them by id range.
             var additionalRefFiles = new SortedDictionary<int, ReferenceFileContents>();
@@ -39,17 +39,17 @@ namespace Agilent.IQ.ReferenceFileLoader
             // Placeholder used only in the duplicate-base message before a real base file path is
             // recorded.
             string refFilePath = "file";
-            var mPatchInfo = new SortedDictionary<int, ManifestPatchInfo>();
+            var patchInfo = new SortedDictionary<int, ManifestPatchInfo>();
 			var addOnPatchInfo = new SortedDictionary<int, ManifestPatchInfo>();
 			// Shared across the base and every patch or add-on manifest so destinations resolved
 			// by one are visible to the others.
-			Dictionary<string, QualifiedDestination> filePackDestinationDict = new Dictionary<string, QualifiedDestination>();
+			Dictionary<string, QualifiedDestination> fileDestinationDictionary = new Dictionary<string, QualifiedDestination>();
 
             // Open and extract each reference file that matches the given pattern
             foreach (string path in Directory.GetFiles(Folder, "*.xml"))
             {
-                var refFileContents = null as ReferenceFileContents;
-                var item = null as PatchReferenceFile;
+                ReferenceFileContents refFileContents = null;
+                PatchReferenceFile item = null;
                 try
                 {
                     refFileContents = Utility.LoadReferenceFile(path);
@@ -60,9 +60,7 @@ namespace Agilent.IQ.ReferenceFileLoader
                     // Replace the Wow6432Node name with blank in reference files to check the key.
                     if(!string.IsNullOrEmpty(refFileContents.ProductInfo.TargetDirSectionName) && refFileContents.ProductInfo.TargetDirSectionName.ToLower().Contains("wow6432node"))
                     {
-                        String tempString = refFileContents.ProductInfo.TargetDirSectionName;
-                        tempString = Regex.Replace(tempString, @"Wow6432Node\\", "", RegexOptions.IgnoreCase); 
-                        refFileContents.ProductInfo.TargetDirSectionName = tempString;
+                        refFileContents.ProductInfo.TargetDirSectionName = Regex.Replace(refFileContents.ProductInfo.TargetDirSectionName, @"Wow6432Node\\", "", RegexOptions.IgnoreCase);
                     }
                     if(refFileContents.VerifyInfos != null)
                     {
@@ -138,7 +136,7 @@ namespace Agilent.IQ.ReferenceFileLoader
                             if (!additionalRefFiles.ContainsKey(itemId))
                             {
                                 additionalRefFiles.Add(itemId, refFileContents);
-                                mPatchInfo.Add(itemId, new ManifestPatchInfo(item.Descriptor, "", itemId));
+                                patchInfo.Add(itemId, new ManifestPatchInfo(item.Descriptor, "", itemId));
                             }
                             else
                             {
@@ -149,7 +147,7 @@ namespace Agilent.IQ.ReferenceFileLoader
                                 item.Id = newId.ToString();
                                 
                                 additionalRefFiles.Add(newId, refFileContents);
-                                mPatchInfo.Add(newId, new ManifestPatchInfo(item.Descriptor, "", newId));
+                                patchInfo.Add(newId, new ManifestPatchInfo(item.Descriptor, "", newId));
                                 TraceError("Duplicate pacth id in patch reference file {0}, incremented  reference file Id, old id {1} with new id {2}", path, itemId.ToString(), newId.ToString());
                             }
                             break;
@@ -179,7 +177,7 @@ namespace Agilent.IQ.ReferenceFileLoader
             if (refFile == null) return null;
 
             // extract detection and file load information from reference file contents
-            var manifest = ReferenceFileReader.FromReferenceFile(refFile, filePackDestinationDict);
+            var manifest = ReferenceFileReader.FromReferenceFile(refFile, fileDestinationDictionary);
             if (manifest == null) return null;
             
             manifest.RefFileName = Path.GetFileName(refFilePath);
@@ -190,12 +188,12 @@ namespace Agilent.IQ.ReferenceFileLoader
             {
                 if (addOnReferenceFiles.ContainsKey(i))
                 {
-					QualificationManifest addonManifest = ReferenceFileReader.FromReferenceFile(addOnReferenceFiles[i], refFile, filePackDestinationDict);
+					QualificationManifest addonManifest = ReferenceFileReader.FromReferenceFile(addOnReferenceFiles[i], refFile, fileDestinationDictionary);
 					try
 					{
 						manifest.Update(addonManifest);
 					}
-					catch (System.ArgumentNullException argException)
+					catch (ArgumentNullException argException)
 					{
 						TraceError("Destination details for add on id:'{0}' for {1} product are not found! SVT cannot qualify this product! " + argException.Message, i.ToString(), manifest.BaseProductFolder);
 						return null;
@@ -207,12 +205,12 @@ namespace Agilent.IQ.ReferenceFileLoader
             {
                 if (addOnReferenceFiles.ContainsKey(i))
                 {
-					QualificationManifest addonManifest = ReferenceFileReader.FromReferenceFile(addOnReferenceFiles[i], refFile, filePackDestinationDict);
+					QualificationManifest addonManifest = ReferenceFileReader.FromReferenceFile(addOnReferenceFiles[i], refFile, fileDestinationDictionary);
 					try
 					{
 						manifest.Update(addonManifest);
 					}
-					catch (System.ArgumentNullException argException)
+					catch (ArgumentNullException argException)
 					{
 						TraceError("Destination details for add on id:'{0}' for {1} product are not found! SVT cannot qualify this product! " + argException.Message, i.ToString(), manifest.BaseProductFolder);
 						return null;
@@ -223,15 +221,14 @@ namespace Agilent.IQ.ReferenceFileLoader
             // add the updates to the manifest
 			for (int i = 1; i <= 40; i++)
             {
-                int index = i;
-                if (additionalRefFiles.ContainsKey(index))
+                if (additionalRefFiles.ContainsKey(i))
                 {
-                    var docManifest = ReferenceFileReader.FromReferenceFile(additionalRefFiles[index], refFile, filePackDestinationDict);
+                    var patchManifest = ReferenceFileReader.FromReferenceFile(additionalRefFiles[i], refFile, fileDestinationDictionary);
 					try
 					{
-						manifest.Update(docManifest);
+						manifest.Update(patchManifest);
 					}
-					catch (System.ArgumentNullException argException)
+					catch (ArgumentNullException argException)
 					{
 						TraceError("Destination details for patch id:'{0}' for {1} product! SVT cannot qualify this product! " + argException.Message, i.ToString(), manifest.BaseProductFolder);
 						return null;
@@ -241,15 +238,14 @@ namespace Agilent.IQ.ReferenceFileLoader
 			
             for (int i = 1001; i <= 10000; i++)
             {
-                int index = i;
-                if (additionalRefFiles.ContainsKey(index))
+                if (additionalRefFiles.ContainsKey(i))
                 {
-                    var docManifest = ReferenceFileReader.FromReferenceFile(additionalRefFiles[index], refFile, filePackDestinationDict);
+                    var patchManifest = ReferenceFileReader.FromReferenceFile(additionalRefFiles[i], refFile, fileDestinationDictionary);
 					try
 					{
-						manifest.Update(docManifest);
+						manifest.Update(patchManifest);
 					}
-					catch (System.ArgumentNullException argException)
+					catch (ArgumentNullException argException)
 					{
 						TraceError("Destination details for patch id:'{0}' for {1} product! SVT cannot qualify this product! " + argException.Message, i.ToString(), manifest.BaseProductFolder);
 						return null;
@@ -259,28 +255,28 @@ namespace Agilent.IQ.ReferenceFileLoader
 
 			// Add-on info is recorded before patch info; any ArgumentNullException from AddPatches
 			// discards the whole manifest.
-			foreach (ManifestPatchInfo x in addOnPatchInfo.Values)
+			foreach (ManifestPatchInfo addOnInfo in addOnPatchInfo.Values)
 			{
 				try
 				{
-					manifest.AddPatches(x);
+					manifest.AddPatches(addOnInfo);
 				}
-				catch (System.ArgumentNullException argException) //Addpatches param is add on patch info name and id
+				catch (ArgumentNullException argException) //Addpatches param is add on patch info name and id
 				{
-						TraceError("Destination details for add on id:'{0}', Name: '{1}' for '{2}' product are not present! SVT cannot qualify this product!" + argException.Message, x.PatchId, x.Name, manifest.BaseProductFolder);
+						TraceError("Destination details for add on id:'{0}', Name: '{1}' for '{2}' product are not present! SVT cannot qualify this product!" + argException.Message, addOnInfo.PatchId, addOnInfo.Name, manifest.BaseProductFolder);
 						return null;
 				}
 			}
-			foreach (ManifestPatchInfo x in mPatchInfo.Values)
+			foreach (ManifestPatchInfo info in patchInfo.Values)
 			{
 				try
 				{
-					manifest.AddPatches(x);
+					manifest.AddPatches(info);
 				}
 				
-				catch (System.ArgumentNullException argException) //Addpatches param is patch info name and id
+				catch (ArgumentNullException argException) //Addpatches param is patch info name and id
 				{
-					TraceError("Destination details for patch id:'{0}', Name: '{1}' for '{2}' product are not present! SVT cannot qualify this product!" + argException.Message, x.PatchId, x.Name, manifest.BaseProductFolder);
+					TraceError("Destination details for patch id:'{0}', Name: '{1}' for '{2}' product are not present! SVT cannot qualify this product!" + argException.Message, info.PatchId, info.Name, manifest.BaseProductFolder);
 					return null;
 				}
 				

@@ -8,7 +8,7 @@ namespace Agilent.IQ.ReferenceFileLoader
 	/// </summary>
 	public class PatchKeyInfo
 	{
-		public PatchKeyInfo(IProductSearchItem patchSearch, string patchNameNode, string patchNameValueName, string patchNameValue, string patchKeyNode, string patchKeyValue, int patchKeyBitPos)
+		public PatchKeyInfo(IProductSearchItem patchSearch, string patchNameNode, string patchNameValueName, string patchNameValue, string patchKeyNode, string patchKeyValueName, int patchKeyBitPos)
 		{
 			if (patchSearch == null)
 				throw new ArgumentNullException("patchSearch");
@@ -17,15 +17,14 @@ namespace Agilent.IQ.ReferenceFileLoader
 			Validate.IsNotNullOrEmpty(patchNameValueName, "patchNameValueName");
 			Validate.IsNotNullOrEmpty(patchNameValue, "patchNameValue");
 			Validate.IsNotNullOrEmpty(patchKeyNode, "patchKeyNode");
-			Validate.IsNotNullOrEmpty(patchKeyValue, "patchKeyValue");
+			Validate.IsNotNullOrEmpty(patchKeyValueName, "patchKeyValueName");
 
 			PatchSearch = patchSearch;
 			PatchNameNode = patchNameNode;
 			PatchNameValueName = patchNameValueName;
 			PatchNameValue = patchNameValue;
 			PatchKeyNode = patchKeyNode;
-			// The constructor parameter patchKeyValue is stored as the value name.
-			PatchKeyValueName = patchKeyValue;
+			PatchKeyValueName = patchKeyValueName;
 			// Assigning through the property enforces the 1-100 range at construction.
 			PatchKeyBitPosition = patchKeyBitPos;
 		}

@@ -53,7 +53,7 @@ namespace Agilent.IQ.ReferenceFileLoader
                 if (installFolder != null)
                 {
                     // must be running through SFV, find older qualifiable products under install folder
-                    sfv3ProductsFolder = Path.Combine(installFolder.ToString(), @"IQProducts");
+                    sfv3ProductsFolder = Path.Combine(installFolder, @"IQProducts");
                 }
             }
 			
@@ -65,26 +65,19 @@ namespace Agilent.IQ.ReferenceFileLoader
 			
 			if (Directory.Exists(productConfigFolder))
 			{
-				try
+				foreach (string filePath in Directory.GetFiles(productConfigFolder, "*.ini"))
 				{
-					foreach (string filePath in Directory.GetFiles(productConfigFolder, "*.ini"))
+
+					// Configs with no ProductPath are skipped rather than reported.
+					LegacyProductConfiguration config = new LegacyProductConfiguration(filePath);
+					if (config.ProductPath != null)
 					{
-
-						// Configs with no ProductPath are skipped rather than reported.
-						LegacyProductConfiguration config = new LegacyProductConfiguration(filePath);
-						if (config.ProductPath != null)
-						{
-							QualificationManifest manifest = config.GetManifest(sfvInstallFolder);
-							if (manifest != null)
-								suites.Add(new QualifiedSuite(manifest));
-						}
-
-
+						QualificationManifest manifest = config.GetManifest(sfvInstallFolder);
+						if (manifest != null)
+							suites.Add(new QualifiedSuite(manifest));
 					}
-				}
-				catch
-				{
-					throw;
+
+
 				}
 
 			}
@@ -92,101 +85,87 @@ namespace Agilent.IQ.ReferenceFileLoader
 			//try new folder layout for SVT 3.x 
 			if (Directory.Exists(sfv3ProductsFolder))
 			{
-				try
+				foreach (string dir in Directory.GetDirectories(sfv3ProductsFolder))
 				{
-					foreach (string dir in Directory.GetDirectories(sfv3ProductsFolder))
+					// One file destination with an empty resolved path drops the whole product
+					// from the results.
+					bool allDestinationsFound = true;
+					LooseRefFileLoader loader = new LooseRefFileLoader(dir);
+					var manifest = loader.GetManifest();
+					if(manifest != null)
 					{
-						// One file destination with an empty resolved path drops the whole product
-						// from the results.
-						bool bStatus = true;
-						LooseRefFileLoader loader = new LooseRefFileLoader(dir);
-						var manifest = loader.GetManifest();
-						if(manifest != null)
+						foreach (QualifiedDestination qualifiedDest in manifest.FileDestinations)
 						{
-							foreach (QualifiedDestination qualifiedDest in manifest.FileDestinations)
+							if (qualifiedDest.DestinationType == QualifiedDestinationType.PRODUCT)
 							{
-								if (qualifiedDest.DestinationType == QualifiedDestinationType.PRODUCT)
+								if (string.IsNullOrEmpty(qualifiedDest.Lookup.GetValue()))
 								{
-									if (string.IsNullOrEmpty(qualifiedDest.Lookup.GetValue()))
-									{
-										bStatus = false;
-									}
+									allDestinationsFound = false;
 								}
 							}
-							if(bStatus)
-								suites.Add(new QualifiedSuite(manifest));
 						}
+						if(allDestinationsFound)
+							suites.Add(new QualifiedSuite(manifest));
 					}
-				}
-				catch
-				{
-					throw;
 				}
             }
 			//Start adding changes to accommodate vendor SA
 			//Get Common Program Files folder path on this PC
-			string commonProgramFilesFolderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonProgramFiles);
+			string commonProgramFilesFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles);
 			//The product folders are installed at COMMON_FILES_SUBDIR folder under the Common Files folder. Append the path to vendor SA folders
 			commonProgramFilesFolderPath = Path.Combine(commonProgramFilesFolderPath,COMMON_FILES_SUBDIR);
 			if (Directory.Exists(commonProgramFilesFolderPath))
 			{
-				try
+				foreach (string dir in Directory.GetDirectories(commonProgramFilesFolderPath))
 				{
-					foreach (string dir in Directory.GetDirectories(commonProgramFilesFolderPath))
+					
+					bool allDestinationsFound = true;
+					string suiteInfoPath = Path.Combine(dir, "suite.xml");
+					// A suite.xml marks the folder as a suite whose subfolders are each one
+					// product; without it the folder itself is one product.
+					if (File.Exists(suiteInfoPath))
 					{
-						
-						bool bStatus = true;
-						string suiteInfoPath = Path.Combine(dir, "suite.xml");
-						// A suite.xml marks the folder as a suite whose subfolders are each one
-						// product; without it the folder itself is one product.
-						if (File.Exists(suiteInfoPath))
+						// Find matching subdirectories for this suite and add their (valid) products in one version bucket
+						QualifiedSuite suite = new QualifiedSuite(Path.GetFileName(dir));
+						foreach (string productFolder in Directory.GetDirectories(dir))
 						{
-							// Find matching subdirectories for this suite and add their (valid) products in one version bucket
-							QualifiedSuite suite = new QualifiedSuite(Path.GetFileName(dir));
-							foreach (string productFolder in Directory.GetDirectories(dir))
-							{
-								LooseRefFileLoader loader = new LooseRefFileLoader(productFolder);
-								var manifest = loader.GetManifest();
-								if(manifest != null)
-									suite.AddManifest(manifest);
-							}
-
-							// The suite is added even when none of its products yielded a
-							// manifest, and those products skip the empty-destination check.
-							suites.Add(suite);
-						}
-						else
-						{
-							
-							LooseRefFileLoader loader = new LooseRefFileLoader(dir);
+							LooseRefFileLoader loader = new LooseRefFileLoader(productFolder);
 							var manifest = loader.GetManifest();
 							if(manifest != null)
-							{
-								 foreach (QualifiedDestination qualifiedDest in manifest.FileDestinations)
+								suite.AddManifest(manifest);
+						}
+
+						// The suite is added even when none of its products yielded a
+						// manifest, and those products skip the empty-destination check.
+						suites.Add(suite);
+					}
+					else
+					{
+						
+						LooseRefFileLoader loader = new LooseRefFileLoader(dir);
+						var manifest = loader.GetManifest();
+						if(manifest != null)
+						{
+							 foreach (QualifiedDestination qualifiedDest in manifest.FileDestinations)
+								{
+									if (qualifiedDest.DestinationType == QualifiedDestinationType.PRODUCT)
 									{
-										if (qualifiedDest.DestinationType == QualifiedDestinationType.PRODUCT)
+										if (string.IsNullOrEmpty(qualifiedDest.Lookup.GetValue()))
 										{
-											if (string.IsNullOrEmpty(qualifiedDest.Lookup.GetValue()))
-											{
-												bStatus = false;
-												TraceError("Destination details {0} for {1} product are not present! SVT cannot qualify this product!", qualifiedDest.Lookup.ToString(), manifest.BaseProductFolder);
-											}
+											allDestinationsFound = false;
+											TraceError("Destination details {0} for {1} product are not present! SVT cannot qualify this product!", qualifiedDest.Lookup.ToString(), manifest.BaseProductFolder);
 										}
 									}
-								if(bStatus)
-								{
-									QualifiedSuite suite = new QualifiedSuite(manifest);
-									suite.Name=Path.GetFileName(dir);
-									suites.Add(suite);
 								}
+							if(allDestinationsFound)
+							{
+								QualifiedSuite suite = new QualifiedSuite(manifest);
+								suite.Name=Path.GetFileName(dir);
+								suites.Add(suite);
 							}
 						}
-                    }
-				}
-				catch
-				{
-					throw;
-				}
+					}
+                }
             }
 			//End adding changes to accommodate vendor SA
             return suites;
@@ -199,50 +178,43 @@ namespace Agilent.IQ.ReferenceFileLoader
         public static bool IsIqtOrSfvInstalled(out string installFolder)
         {
             installFolder = null;
-            try
+            byte major = 0;
+            byte minor = 0;
+            byte latestMajor = 0;
+            byte latestMinor = 0;
+            string latestProductCode = null;
+
+            // No versions registered for the upgrade code means neither product is installed.
+            string[] versions = MsiMethods.GetInstalledVersions(IQT_UPGRADE_CODE);
+            if (versions.Length == 0)
             {
-                byte myMajor = 0;
-                byte myMinor = 0;
-                byte vMajor = 0;
-                byte vMinor = 0;
-                string instFolder = null;
+                return false;
+            }
 
-                // No versions registered for the upgrade code means neither product is installed.
-                string[] versions = MsiMethods.GetInstalledVersions(IQT_UPGRADE_CODE);
-                if (versions.Length == 0)
+            foreach (string productCode in versions)
+            {
+                // see if it's installed, otherwise keep looking
+                if (MsiMethods.QueryProductState(productCode) == MsiInstallState.Default)
                 {
-                    return false;
-                }
+                    major = Convert.ToByte(MsiMethods.GetProductProperty(productCode, "VersionMajor"));
+                    minor = Convert.ToByte(MsiMethods.GetProductProperty(productCode, "VersionMinor"));
 
-                foreach (string v in versions)
-                {
-                    // see if it's installed, otherwise keep looking
-                    if (MsiMethods.QueryProductState(v) == MsiInstallState.Default)
+                    // we should be okay with all the comparisons
+                    if (major > latestMajor || (major == latestMajor && minor > latestMinor))
                     {
-                        myMajor = Convert.ToByte(MsiMethods.GetProductProperty(v, "VersionMajor"));
-                        myMinor = Convert.ToByte(MsiMethods.GetProductProperty(v, "VersionMinor"));
-
-                        // we should be okay with all the comparisons
-                        if (myMajor > vMajor || (myMajor == vMajor && myMinor > vMinor))
-                        {
-                            vMajor = myMajor;
-                            vMinor = myMinor;
-                            instFolder = v;
-                        }
+                        latestMajor = major;
+                        latestMinor = minor;
+                        latestProductCode = productCode;
                     }
                 }
-
-                if (instFolder != null)
-                {
-                    // installFolder may still come back null if the property is absent, which
-                    // callers treat as installed but without a folder.
-                    installFolder = MsiMethods.GetProductProperty(instFolder, "InstallLocation");
-                    return true;
-                }
             }
-            catch
+
+            if (latestProductCode != null)
             {
-                throw;
+                // installFolder may still come back null if the property is absent, which
+                // callers treat as installed but without a folder.
+                installFolder = MsiMethods.GetProductProperty(latestProductCode, "InstallLocation");
+                return true;
             }
             // return false is safe what so comes in between
             return false;
@@ -256,16 +228,7 @@ namespace Agilent.IQ.ReferenceFileLoader
             /// <returns>a SfvDetectedSoftwareInfo structure</returns>
             public static SfvDetectedSoftwareInfo GetSfvDetecedSoftwares(string sfvInstallFolder)
         {
-            System.Collections.ObjectModel.Collection<QualifiedSuite> suites = null;
-
-            try
-            {
-            	suites = ProductLoader.GetInstalledSuites(sfvInstallFolder);
-			}
-			catch
-			{
-				throw;
-			}
+            Collection<QualifiedSuite> suites = GetInstalledSuites(sfvInstallFolder);
 
             if (suites == null) return null;
             SfvDetectedSoftwareInfo detected = new SfvDetectedSoftwareInfo();

@@ -29,8 +29,8 @@ namespace Agilent.IQ.ReferenceFileLoader {
             string productGuid = null;
             // A patch file carries no product info of its own, so for a patch every lookup and the
             // product code stay null.
-            var qmfContents = contents.Item as PatchReferenceFile;
-            if (qmfContents == null) {
+            var patchFile = contents.Item as PatchReferenceFile;
+            if (patchFile == null) {
                 ExtractProductInfo(contents.ProductInfo, out productNameLookup, out versionLookup, out installDirLookup, out installTypeLookup, out productGuid);
             }
             // Callers passing a patch here get a manifest with null product lookups; the two-file
@@ -50,10 +50,10 @@ namespace Agilent.IQ.ReferenceFileLoader {
             IValueLookup<string> installDirLookup = null;
             IValueLookup<string> installTypeLookup = null;
             string productGuid = null;
-            var qmfContents = patchContents.Item as PatchReferenceFile;
+            var patchFile = patchContents.Item as PatchReferenceFile;
             // When patchContents is not a patch, no product info is extracted and every lookup
             // stays null.
-            if (qmfContents != null) {
+            if (patchFile != null) {
                 ExtractProductInfo(baseContents.ProductInfo, out productNameLookup, out versionLookup, out installDirLookup, out installTypeLookup, out productGuid);          
             } 
            
@@ -179,7 +179,7 @@ namespace Agilent.IQ.ReferenceFileLoader {
 
             // The result is not used, but GetValue still runs here, so any side effects or
             // exceptions of the lookup happen at this point.
-            string temp = installDirLookup != null ? installDirLookup.GetValue() : null;
+            if (installDirLookup != null) installDirLookup.GetValue();
 
             // Unlike the registry and INI variants, a value name alone selects installer lookup,
             // even if a fixed InstallType is also given.
@@ -298,10 +298,8 @@ namespace Agilent.IQ.ReferenceFileLoader {
         /// <param name="destinations">List of Qualified destinations</param>
         /// <param name="regChecks">List of registry checks</param>
         private static void ExtractItemsForFeature(string featureId, ReferenceFileContents contents, out IEnumerable<QualifiedDestination> destinations, out IEnumerable<RegistryCheck> regChecks) {
-            List<QualifiedDestination> qualDestinations = ExtractQualifiedDestinations(featureId, contents);
-            List<RegistryCheck> registryChecks = ExtractRegistryChecks(featureId, contents);
-            destinations = qualDestinations;
-            regChecks = registryChecks;           
+            destinations = ExtractQualifiedDestinations(featureId, contents);
+            regChecks = ExtractRegistryChecks(featureId, contents);
         }
 
         /// <summary>
@@ -360,13 +358,13 @@ namespace Agilent.IQ.ReferenceFileLoader {
                         // appended to the resolved directory. The result is then frozen as a
                         // fixed value.
                         if (!verifyInfo.InstallDirName.EndsWith("<TARGETDIR>")) {
-                            string key = installDirLookup.GetValue();
-                            if (!string.IsNullOrEmpty(key)) {
+                            string targetDir = installDirLookup.GetValue();
+                            if (!string.IsNullOrEmpty(targetDir)) {
                                 string extraPath = verifyInfo.InstallDirName.Substring(verifyInfo.InstallDirName.IndexOf("<TARGETDIR>") + "<TARGETDIR>".Length).TrimStart('\\');
                                 if (!string.IsNullOrEmpty(extraPath)) {
-                                    key = Path.Combine(key,extraPath);
+                                    targetDir = Path.Combine(targetDir,extraPath);
                                 }
-                                installDirLookup = new FixedValue<string>(key);
+                                installDirLookup = new FixedValue<string>(targetDir);
                             }
                         }
                     } else {
