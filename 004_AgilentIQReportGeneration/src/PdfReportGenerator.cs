@@ -165,10 +165,10 @@ namespace Agilent.IQ.ReportGeneration
                     registryReportSummaryMessage = Resources.RegistryEntryCheckNotRequiredMessage;
                 // Call order matters here. This call fills the registration collections that
                 // GetFileRegistrationReportSummaryMessage only reads, so it must run before that
-                // method at line 146. When COM registration checking is off, every file goes to
+                // method. When COM registration checking is off, every file goes to
                 // the plain file lists instead.
                 fileReportSummaryMessage = GetFileSummaryMessage(qualResult, qualResult.ComRegistrationCheck, out systemFileSummaryMessage);
-                gacFileReportSummaryMessage = GetGacFilesMessage(qualResult); // Collect GAC Notfiies Summary Messages
+                gacFileReportSummaryMessage = GetGacFilesMessage(qualResult); // Collect the GAC files summary message
                 if (!qualResult.ComRegistrationCheck)
                     fileRegistrationReportSummaryMessage = Resources.FileRegistrationNotRequiredMessage;
                 else
@@ -324,7 +324,7 @@ namespace Agilent.IQ.ReportGeneration
         /// lists, the missing system file list or the OK list, following the same COM rules as
         /// installed files.
         /// </summary>
-        private string GetSystemFileStatusMessage(QualificationResult qualResult, bool comregistration)
+        private string GetSystemFileStatusMessage(QualificationResult qualResult, bool comRegistration)
         {
             foreach (QualifiedDestinationResult destination in qualResult.Destinations)
             {
@@ -333,7 +333,7 @@ namespace Agilent.IQ.ReportGeneration
                     foreach (QualifiedFileResults result in destination.FileResults)
                     {
 
-                        if (comregistration && result.ComRegistrationCheck)
+                        if (comRegistration && result.ComRegistrationCheck)
                         {
                             // For files under COM registration checking, a missing file outranks a
                             // failed one. The missing file is recorded in the InstalledVersion
@@ -594,11 +594,11 @@ namespace Agilent.IQ.ReportGeneration
         /// </summary>
         private string GetGacFilesMessage(QualificationResult qualResult)
         {
-            string gacNotFiles = string.Empty;
+            string gacFilesMessage = string.Empty;
             // Add in third loop to process GAC Files.
             if (qualResult.Destinations == null)
             {
-                return gacNotFiles;
+                return gacFilesMessage;
             }
             foreach (QualifiedDestinationResult destination in qualResult.Destinations)
             {
@@ -641,24 +641,24 @@ namespace Agilent.IQ.ReportGeneration
                 }
             }
             if (_gacOkFiles.Count > 0)
-                gacNotFiles = Resources.GacOkFiles + " " + _gacOkFiles.Count.ToString() + "\n\n";
+                gacFilesMessage = Resources.GacOkFiles + " " + _gacOkFiles.Count.ToString() + "\n\n";
             // The counts are indented with four tabs under a shared heading. For example, 2
             // invalid and 1 missing assembly give the heading line, then "\t\t\t\t" +
             // GacInvalidFiles + " 2", then "\t\t\t\t" + GacMissingFiles + " 1".
             if (_gacNotOkFiles.Count > 0 || _gacMissingFiles.Count > 0)
             {
-                gacNotFiles = gacNotFiles + Resources.MissingInvalidGacFiles + "\n";
+                gacFilesMessage = gacFilesMessage + Resources.MissingInvalidGacFiles + "\n";
 
                 if (_gacNotOkFiles.Count > 0)
-                    gacNotFiles = gacNotFiles + "\t\t\t\t" + Resources.GacInvalidFiles + " " + _gacNotOkFiles.Count.ToString() + "\n\n";
+                    gacFilesMessage = gacFilesMessage + "\t\t\t\t" + Resources.GacInvalidFiles + " " + _gacNotOkFiles.Count.ToString() + "\n\n";
                 if (_gacMissingFiles.Count > 0)
-                    gacNotFiles = gacNotFiles + "\t\t\t\t" + Resources.GacMissingFiles + " " + _gacMissingFiles.Count.ToString() + "\n\n";
+                    gacFilesMessage = gacFilesMessage + "\t\t\t\t" + Resources.GacMissingFiles + " " + _gacMissingFiles.Count.ToString() + "\n\n";
             }
             else
             {
-                gacNotFiles = gacNotFiles + Resources.NoInvalidGacFiles;
+                gacFilesMessage = gacFilesMessage + Resources.NoInvalidGacFiles;
             }
-            return gacNotFiles;
+            return gacFilesMessage;
         }
 
         private string GetReason(string reason)
