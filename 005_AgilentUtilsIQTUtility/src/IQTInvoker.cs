@@ -40,7 +40,7 @@ namespace Agilent.Utils.IQTUtility
         /// <summary>
         /// Product name.
         /// </summary>
-        private string pName;
+        private string productName;
 
         /// <summary>
         /// Reference files (and other reference files etc.,) to be associated with the product.
@@ -205,7 +205,7 @@ namespace Agilent.Utils.IQTUtility
         /// </summary>
         /// <returns>True if we could get the folder, or False otherwise.</returns>
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
-        public static bool InitializaIQT()
+        public static bool InitializeIQT()
         {
             try
             {
@@ -213,35 +213,35 @@ namespace Agilent.Utils.IQTUtility
                 // 2.0, 2.3 and 1.9 installed, 2.3 wins. Comparisons are strict, so on a tie the
                 // product enumerated first is kept. A version part above 255 makes Convert.ToByte
                 // throw, and the outer catch then returns false.
-                byte VersionMajor = 0;
-                byte VersionMinor = 0;
+                byte versionMajor = 0;
+                byte versionMinor = 0;
 
                 byte maxVersionMajor = 0;
                 byte maxVersionMinor = 0;
 
-                string IQTProductCode = null;
+                string iqtProductCode = null;
 
                 IEnumerable<string> products = MsiMethods.GetRelatedProducts(IQT_UPGRADE_CODE);
 
-                foreach (string prod in products)
+                foreach (string productCode in products)
                 {
-                    if (MsiMethods.IsProductInstalled(prod))
+                    if (MsiMethods.IsProductInstalled(productCode))
                     {
-                        VersionMajor = Convert.ToByte(MsiMethods.GetProductProperty(prod, "VersionMajor"));
-                        VersionMinor = Convert.ToByte(MsiMethods.GetProductProperty(prod, "VersionMinor"));
+                        versionMajor = Convert.ToByte(MsiMethods.GetProductProperty(productCode, "VersionMajor"));
+                        versionMinor = Convert.ToByte(MsiMethods.GetProductProperty(productCode, "VersionMinor"));
 
-                        if (VersionMajor > maxVersionMajor || (VersionMajor == maxVersionMajor && VersionMinor > maxVersionMinor))
+                        if (versionMajor > maxVersionMajor || (versionMajor == maxVersionMajor && versionMinor > maxVersionMinor))
                         {
-                            maxVersionMajor = VersionMajor;
-                            maxVersionMinor = VersionMinor;
-                            IQTProductCode = prod;
+                            maxVersionMajor = versionMajor;
+                            maxVersionMinor = versionMinor;
+                            iqtProductCode = productCode;
                         }
                     }
                 }
 
-                if (IQTProductCode != null)
+                if (iqtProductCode != null)
                 {
-                    _iqtFolder = MsiMethods.GetProductProperty(IQTProductCode, "InstallLocation");
+                    _iqtFolder = MsiMethods.GetProductProperty(iqtProductCode, "InstallLocation");
 
                     try
                     {
@@ -291,7 +291,7 @@ namespace Agilent.Utils.IQTUtility
             }
         }
 
-        #endregion;
+        #endregion
 
         #region Invoke IQT Application.
         
@@ -311,7 +311,7 @@ namespace Agilent.Utils.IQTUtility
         /// <returns>True if the invocation was okay, or False otherwise.</returns>
         public static bool InvokeIqt(string[] arguments)
         {
-            // Must run after InitializaIQT has set the install folder. The manifest and the
+            // Must run after InitializeIQT has set the install folder. The manifest and the
             // executable are both taken from its bin folder.
             string libPath = Path.Combine(_iqtFolder, "bin\\");
             //// The folder where assembly manifest (IQTInvoker.exe.manifest) is located.
@@ -344,7 +344,7 @@ namespace Agilent.Utils.IQTUtility
                     // The cookie was reset above so the finally block does not deactivate a
                     // context that was never activated.
                     return false;
-                };
+                }
 
                 // The toolkit runs in its own domain rooted at its bin folder, so its dependencies
                 // and its .config file resolve from there rather than from this utility's folder.
@@ -485,12 +485,12 @@ namespace Agilent.Utils.IQTUtility
         {
             get
             {
-                return this.pName;
+                return this.productName;
             }
 
             internal set
             {
-                this.pName = value;
+                this.productName = value;
             }
         }
 
@@ -578,7 +578,7 @@ namespace Agilent.Utils.IQTUtility
                 // Otherwise the operation's own result is returned; exceptions from the
                 // operations are logged and become false.
                 bool result = true;
-                if (!string.IsNullOrEmpty(this.pName))
+                if (!string.IsNullOrEmpty(this.productName))
                 {
                     switch (this.type)
                     {
@@ -705,7 +705,7 @@ namespace Agilent.Utils.IQTUtility
             catch (DirectoryNotFoundException ex)
             {
                 Trace.WriteLine(traceSwitch.TraceError, "DirectoryNotFoundException: " + ex.Message);
-                Trace.WriteLine(traceSwitch.TraceError, "The directory doesnot exist: " + Path.Combine(_iqtFolder, this.pName));
+                Trace.WriteLine(traceSwitch.TraceError, "The directory doesnot exist: " + Path.Combine(_iqtFolder, this.productName));
                 return false;
             }
             catch (PathTooLongException ex)
@@ -799,7 +799,7 @@ namespace Agilent.Utils.IQTUtility
             }
             catch (DirectoryNotFoundException ex)
             {
-                Trace.WriteLine(traceSwitch.TraceError, "The directory doesnot exist: " + Path.Combine(_iqtFolder, this.pName));
+                Trace.WriteLine(traceSwitch.TraceError, "The directory doesnot exist: " + Path.Combine(_iqtFolder, this.productName));
                 Trace.WriteLine(traceSwitch.TraceError, "DirectoryNotFoundException: " + ex.Message);
             }
             catch (PathTooLongException ex)
@@ -826,7 +826,7 @@ namespace Agilent.Utils.IQTUtility
             // prefix keeps a sibling such as IQProductsOld from passing. A backslash in the name
             // is taken as the separator also where it is not one (Mono), as Windows takes it.
             string productsFolder = Path.GetFullPath(Path.Combine(_iqtFolder, "IQProducts"));
-            string productSpecificFolder = Path.GetFullPath(Path.Combine(productsFolder, this.pName.Replace('\\', Path.DirectorySeparatorChar)));
+            string productSpecificFolder = Path.GetFullPath(Path.Combine(productsFolder, this.productName.Replace('\\', Path.DirectorySeparatorChar)));
             string productsPrefix = productsFolder.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
 
             if (!productSpecificFolder.StartsWith(productsPrefix, StringComparison.OrdinalIgnoreCase))
@@ -847,7 +847,7 @@ namespace Agilent.Utils.IQTUtility
             // Rebuilds the ex switches for the toolkit. The product name goes in as a single array
             // element, so a name with spaces reaches the toolkit intact.
             List<string> exeArguments = new List<string>();
-            exeArguments.Add("-p:" + this.pName);
+            exeArguments.Add("-p:" + this.productName);
             
             if (this.showOkFiles)
             {

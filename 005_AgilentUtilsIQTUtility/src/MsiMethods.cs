@@ -41,7 +41,7 @@ namespace Agilent.Utils.IQTUtility
             int length = value.Length;
             int result = NativeMethods.MsiGetProductInfo(product, property, value, ref length);
 
-            while (result == 0xea) // ERROR_MORE_DATA
+            while (result == NativeMethods.ERROR_MORE_DATA)
             {
                 value.EnsureCapacity(value.Capacity * 2);
                 length = value.Capacity;
@@ -51,13 +51,13 @@ namespace Agilent.Utils.IQTUtility
             // Return codes not listed here, as well as success, return the buffer contents.
             switch (result)
             {
-                case 0x57: // ERROR_INVALID_PARAMETER or ERROR_INVALID_DATA if the package provided is invalid.
+                case NativeMethods.ERROR_INVALID_PARAMETER: // or ERROR_INVALID_DATA if the package provided is invalid.
                     throw new ArgumentException("product or property is invalid");
-                case 0x64a: // ERROR_BAD_CONFIGURATION
+                case NativeMethods.ERROR_BAD_CONFIGURATION:
                     throw new InvalidOperationException("MsiEnumRelatedProducts returned ERROR_BAD_CONFIGURATION: The configuration data is corrupt");
-                case 0x645: // ERROR_UNKNOWN_PRODUCT
+                case NativeMethods.ERROR_UNKNOWN_PRODUCT:
                     throw new ArgumentException("Unknown Product ID", "product");
-                case 0x648: // ERROR_UNKNOWN_PROPERTY
+                case NativeMethods.ERROR_UNKNOWN_PROPERTY:
                     throw new ArgumentException("Unknown property", "property");
                 default: // success
                     return value.ToString();
@@ -83,25 +83,25 @@ namespace Agilent.Utils.IQTUtility
             do
             {
                 result = NativeMethods.MsiEnumRelatedProducts(upgradeCode, 0, index++, productCode);
-                if (result == 0)
+                if (result == NativeMethods.ERROR_SUCCESS)
                 {
                     productCodes.Add(productCode.ToString());
                 }
             }
-            while (result == 0);
+            while (result == NativeMethods.ERROR_SUCCESS);
 
             switch (result)
             {
-                case 0:     //// ERROR_SUCCESS guid enumerated
-                case 259:   //// ERROR_NO_MORE_ITEMS
+                case NativeMethods.ERROR_SUCCESS:
+                case NativeMethods.ERROR_NO_MORE_ITEMS:
                     return productCodes;
-                case 8:     //// ERROR_NOT_ENOUGH_MEMORY
+                case NativeMethods.ERROR_NOT_ENOUGH_MEMORY:
                     throw new InvalidOperationException("ERROR_NOT_ENOUGH_MEMORY returned");
-                case 0x57:  //// ERROR_INVALID_PARAMETER
+                case NativeMethods.ERROR_INVALID_PARAMETER:
                     throw new ArgumentException("upgradeCode");
-                case 0x64a: //// ERROR_BAD_CONFIGURATION
+                case NativeMethods.ERROR_BAD_CONFIGURATION:
                     throw new InvalidOperationException("MsiEnumRelatedProducts returned ERROR_BAD_CONFIGURATION: The configuration data is corrupt");
-                default:    //// unexpected return
+                default: // unexpected return
                     return productCodes;
             }
         }

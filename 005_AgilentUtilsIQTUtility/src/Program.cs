@@ -24,7 +24,7 @@ namespace Agilent.Utils.IQTUtility
         /// <summary>
         /// IQT Invoker object instance.
         /// </summary>
-        private static IQTInvoker IqtObject;
+        private static IQTInvoker iqtInvoker;
 
         /// <summary>
         /// The command line arguments.
@@ -189,13 +189,13 @@ namespace Agilent.Utils.IQTUtility
                                     // Files are separated by commas and surrounding double quotes
                                     // are removed from each, so -f:a.txt,"b.txt" yields a.txt and
                                     // b.txt.
-                                    string[] temp = specifierValues.ToString().Split(new char[] { ',' });
-                                    for (int count = 0; count < temp.Length; count++)
+                                    string[] files = specifierValues.ToString().Split(new char[] { ',' });
+                                    for (int count = 0; count < files.Length; count++)
                                     {
-                                        temp[count] = temp[count].Trim(new char[] { '\"' });
+                                        files[count] = files[count].Trim(new char[] { '\"' });
                                     }
 
-                                    iqtObject.ReferenceFiles.AddRange(temp);
+                                    iqtObject.ReferenceFiles.AddRange(files);
                                 }
                             }
                             else if (args[argCount].Substring(0, 3).ToLower().Equals("-qt"))
@@ -212,13 +212,13 @@ namespace Agilent.Utils.IQTUtility
                             }
                             else
                             {
-                                System.Console.Error.Write("Invalid command line parameters. A command line switch was expected. Please check the parameters and try again.");
+                                Console.Error.Write("Invalid command line parameters. A command line switch was expected. Please check the parameters and try again.");
                                 return false;
                             }
                         }
                         else
                         {
-                            System.Console.Error.Write("Invalid command line parameters. A command line switch was expected. Please check the parameters and try again.");
+                            Console.Error.Write("Invalid command line parameters. A command line switch was expected. Please check the parameters and try again.");
                             return false;
                         }
                     }
@@ -263,7 +263,7 @@ namespace Agilent.Utils.IQTUtility
         /// <returns>True if IQT comes up okay, or False otherwise.</returns>
         private static bool GetIQTFolderDetails()
         {
-            return IQTInvoker.InitializaIQT();
+            return IQTInvoker.InitializeIQT();
         }
 
         /// <summary>
@@ -273,9 +273,9 @@ namespace Agilent.Utils.IQTUtility
         private static void IQTFolderDetailsDone(bool productFound)
         {
             // Nothing is run unless the toolkit folder was found and the arguments parsed.
-            if (productFound && ParseCommandLine(arguments, out IqtObject))
+            if (productFound && ParseCommandLine(arguments, out iqtInvoker))
             {
-                IqtObject.ExecuteOperation();
+                iqtInvoker.ExecuteOperation();
             }
         }
 
