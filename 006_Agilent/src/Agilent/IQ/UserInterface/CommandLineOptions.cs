@@ -122,23 +122,23 @@ namespace Agilent.IQ.UserInterface {
         /// </summary>
         public override bool Equals(object obj) {
             if (obj == null || GetType() != obj.GetType()) return false;
-            var cLiOptions = obj as CommandLineOptions;
+            var other = obj as CommandLineOptions;
 
-            if (Products.Count != cLiOptions.Products.Count) return false;
+            if (Products.Count != other.Products.Count) return false;
             for (int i = 0; i < Products.Count; i++) {
-                if (Products[i] != cLiOptions.Products[i]) return false;
+                if (Products[i] != other.Products[i]) return false;
             }
-            return ShowHelp == cLiOptions.ShowHelp
-                && ShowOkFiles == cLiOptions.ShowOkFiles
-                && Silent == cLiOptions.Silent
-                && Quiet == cLiOptions.Quiet
-                && HtmlReport == cLiOptions.HtmlReport
-                && PdfReport == cLiOptions.PdfReport
-                && XmlReport == cLiOptions.XmlReport
-                && DebugMode == cLiOptions.DebugMode
-                && SingleReport == cLiOptions.SingleReport
-                && OpenReportsAfter == cLiOptions.OpenReportsAfter
-                && ExitOnFinish == cLiOptions.ExitOnFinish;
+            return ShowHelp == other.ShowHelp
+                && ShowOkFiles == other.ShowOkFiles
+                && Silent == other.Silent
+                && Quiet == other.Quiet
+                && HtmlReport == other.HtmlReport
+                && PdfReport == other.PdfReport
+                && XmlReport == other.XmlReport
+                && DebugMode == other.DebugMode
+                && SingleReport == other.SingleReport
+                && OpenReportsAfter == other.OpenReportsAfter
+                && ExitOnFinish == other.ExitOnFinish;
         }
 
         /// <summary>

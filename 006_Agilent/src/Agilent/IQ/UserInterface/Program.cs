@@ -67,11 +67,11 @@ namespace Agilent.IQ.UserInterface
             {
                 if (options.Quiet == true)
                 {
-                    setConsoleWindowVisibility(true, Console.Title);
+                    SetConsoleWindowVisibility(true, Console.Title);
                 }
                 else
                 {
-                    setConsoleWindowVisibility(false, Console.Title);
+                    SetConsoleWindowVisibility(false, Console.Title);
                 }
                 // use visual styles for Windows controls.
                 Application.EnableVisualStyles();
@@ -114,7 +114,7 @@ namespace Agilent.IQ.UserInterface
         /// Finds the console by its window title, so Console.Title must already be set, as Main
         /// does first. If no window has that title, nothing happens.
         /// </summary>
-        public static void setConsoleWindowVisibility(bool visible, string title)
+        public static void SetConsoleWindowVisibility(bool visible, string title)
         {
             // A null class name matches any window class, so the first top-level window with this
             // exact title is used.
