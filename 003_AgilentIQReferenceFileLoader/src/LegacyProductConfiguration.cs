@@ -234,7 +234,6 @@ namespace Agilent.IQ.ReferenceFileLoader
             {
                 RegistryLookup rLook = null;
                 string addonKey = null;
-                i =1 ;
                 // Probes the value names PatchValueName01 to PatchValueName09, then
                 // PatchValueName10 to PatchValueName40. For example, "Patch" gives "Patch01"
                 // through "Patch40". A value that is present becomes a patch key whose bit

@@ -11,8 +11,8 @@ namespace Agilent.IQ
 	public delegate void LogStatusReport(
 			StatusReportContext context,
 			StatusReportSeverity severity,
-			Boolean setInitialVlaues,
-			Int32 initalvalue,
+			Boolean setInitialValues,
+			Int32 initialValue,
 			Int32 increment,
 			Int32 maxlength,
 			String format, params
