@@ -155,7 +155,8 @@ namespace Agilent.Utils.IQTUtility
                     {
                         if (regex.IsMatch(args[argCount].ToLower().Trim()))
                         {
-                            if (args[argCount].Substring(0, 3).ToLower().Equals("-p:") || args[argCount].Substring(0, 3).ToLower().Equals("-f:"))
+                            string switchPrefix = args[argCount].Substring(0, 3).ToLower();
+                            if (switchPrefix.Equals("-p:") || switchPrefix.Equals("-f:"))
                             {
                                 char specifierType = char.Parse(args[argCount].Substring(1, 1));
 
@@ -198,11 +199,11 @@ namespace Agilent.Utils.IQTUtility
                                     iqtObject.ReferenceFiles.AddRange(files);
                                 }
                             }
-                            else if (args[argCount].Substring(0, 3).ToLower().Equals("-qt"))
+                            else if (switchPrefix.Equals("-qt"))
                             {
                                 iqtObject.ExitUI = true;
                             }
-                            else if (args[argCount].Substring(0, 3).ToLower().Equals("-ok"))
+                            else if (switchPrefix.Equals("-ok"))
                             {
                                 iqtObject.ShowOkFiles = true;
                             }
