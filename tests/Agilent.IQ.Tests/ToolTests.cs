@@ -57,7 +57,8 @@ namespace Agilent.IQ.Tests
                 process.StandardOutput.ReadToEnd();
                 Assert.True(process.WaitForExit(120000));
                 Assert.Equal(0, process.ExitCode);
-                Assert.Equal("", error.Result);
+                // Mono's Windows Forms prints this line from its X11 keyboard setup on some runs; it is not the program's.
+                Assert.Equal("", error.Result.Replace("Could not set X locale modifiers\n", ""));
             }
         }
 
